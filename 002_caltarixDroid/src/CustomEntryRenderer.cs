@@ -1,0 +1,26 @@
+using Xamarin.Forms;
+using caltarix.Droid;
+using Xamarin.Forms.Platform.Android;
+using Android.Graphics;
+
+namespace caltarix.Droid
+{
+    public class CustomEntryRenderer : EntryRenderer
+    {
+        public CustomEntryRenderer(Android.Content.Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
+        {
+            base.OnElementChanged(e);
+
+            // Nulling the native background removes the underline. This is done only on first
+            // attach.
+            if (e.OldElement == null && e.NewElement != null)
+            {
+                Control.Background = null;
+            }
+        }
+    }
+}

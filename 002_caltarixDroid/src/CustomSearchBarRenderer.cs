@@ -1,0 +1,31 @@
+using Xamarin.Forms;
+using caltarix.Droid;
+using Xamarin.Forms.Platform.Android;
+using Android.Graphics;
+
+namespace caltarix.Droid
+{
+    public class CustomSearchBarRenderer : SearchBarRenderer
+    {
+        public CustomSearchBarRenderer(Android.Content.Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<SearchBar> e)
+        {
+            base.OnElementChanged(e);
+
+            if (Control != null && e.NewElement != null)
+            {
+                //remove underline
+                Control.Background = AndroidX.Core.Content.ContextCompat.GetDrawable(Context, caltarix_fm.Resource.Drawable.search_broder);
+
+                // The framework "search_plate" view draws its own underline. Making it transparent
+                // leaves only the search_broder drawable visible.
+                int search_plate_id = Control.Context.Resources.GetIdentifier("android:id/search_plate", null, null);
+                var plateView = Control.FindViewById(search_plate_id);
+                plateView.SetBackgroundColor(Android.Graphics.Color.Transparent);
+            }
+        }
+    }
+}

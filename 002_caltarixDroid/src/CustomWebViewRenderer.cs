@@ -1,0 +1,56 @@
+using System.ComponentModel;
+using Android.Content;
+using Android.Webkit;
+using caltarix.CommunityToolkit.UI.Views;
+using caltarix.Droid;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+
+
+namespace caltarix.Droid
+{
+    public class CustomWebViewRenderer : WebViewRenderer
+    {
+        /// <summary>
+        /// Ensures the HTML is built only once. Later Source changes are ignored.
+        /// </summary>
+        private bool Loaded;
+
+        public CustomWebViewRenderer(Context context) : base(context)
+        {
+
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.WebView> e)
+        {
+            base.OnElementChanged(e);
+                var nativeWebView = Control;
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            if (e.PropertyName == "Source" && !this.Loaded)
+            {
+                this.Loaded = true;
+                CustomWebView wbn = (CustomWebView)sender;
+                string htmlData = wbn.HtmlContent;
+
+                // Converts HTML to spans, adds links for plain web addresses, emails and phone
+                // numbers, then converts back to HTML.
+                var spanna = new Android.Text.SpannableString(Android.Text.Html.FromHtml(wbn.HtmlContent));
+                Android.Text.Util.Linkify.AddLinks(spanna, Android.Text.Util.MatchOptions.All);
+                var htmlText1 = Android.Text.Html.ToHtml(spanna);
+
+// The element's width is written as a CSS max-width in px. Example: a width of 320 gives
+// max-width:320px. The break rules wrap long words and links instead of overflowing.
+htmlText1 = "<html><head><style>*{ overflow-wrap: break-word;word-wrap: break-word;-ms-word-break: break-all;word-break: break-all;word-break: break-word;max-width:" + ((CustomWebView)sender).Width.ToString() + "px;max-height:100000000px;padding:0;margin:0;}</style></head><body>" + htmlText1 + "</body></html>";
+                Control.LoadData(htmlText1, "text/html", "utf-8");
+                Control.Settings.JavaScriptEnabled = true;
+                Control.Settings.DomStorageEnabled = true;
+
+            }
+        }
+    }
+}

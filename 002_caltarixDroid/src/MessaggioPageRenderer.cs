@@ -1,0 +1,126 @@
+using System;
+using caltarix.Droid;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using static caltarix.Common.ShakeHelper;
+
+namespace caltarix.Droid
+{
+    /// <summary>
+    /// Watches the accelerometer and calls FormPage.Shaking once per shake.
+    /// </summary>
+    public class MessaggioPageRenderer : PageRenderer, Android.Hardware.ISensorEventListener
+    {
+        IShake FormPage;
+
+        bool hasUpdated = false;
+
+        DateTime lastUpdate;
+
+        float last_x, last_y, last_z;
+
+		/// <summary>
+		/// Samples arriving within 250 ms of the last accepted one are skipped.
+		/// </summary>
+		private  const int ShakeDetectionTimeLapse = 250;
+
+		/// <summary>
+		/// Compared with the scaled speed computed in OnSensorChanged.
+		/// </summary>
+		private  const double ShakeThreshold = 800;
+
+		bool Shaking;
+
+		public MessaggioPageRenderer(Android.Content.Context context) : base(context)
+        {           
+        }
+
+		protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+        }
+
+        public void OnAccuracyChanged(Android.Hardware.Sensor sensor, Android.Hardware.SensorStatus accuracy)
+        {
+        }
+
+        public void OnSensorChanged(Android.Hardware.SensorEvent e)
+        {
+            // get the change of the x,y,z values of the accelerometer
+            if (e.Sensor.Type == Android.Hardware.SensorType.Accelerometer)
+            {
+                float x = e.Values[0];
+                float y = e.Values[1];
+                float z = e.Values[2];
+
+                DateTime curTime = DateTime.Now;
+
+                // The first sample only seeds the baseline. No shake can fire before a second
+                // accepted sample.
+                if (!hasUpdated)
+                {
+                    hasUpdated = true;
+                    lastUpdate = curTime;
+                    this.last_x = x;
+                    this.last_y = y;
+                    this.last_z = z;
+                }
+                else
+                {
+                    if ((curTime - lastUpdate).TotalMilliseconds > ShakeDetectionTimeLapse)
+                    {
+                        float diffTime = (float)(curTime - lastUpdate).TotalMilliseconds;
+                        lastUpdate = curTime;
+                        // The axes are summed, so opposite changes on two axes can cancel.
+                        // Example: the sum drops from 9.8 to 3.8 over 300 ms, giving 6 / 300 *
+                        // 10000 = 200, below 800. A change of 30 gives 1000, a shake.
+                        float total = (x + y + z) - (last_x + last_y + last_z);
+                        float speed = Math.Abs(total) / diffTime * 10000;
+
+                        if (speed > ShakeThreshold)
+                        {
+                            // Latches: Shaking() fires once per crossing and not again until a
+                            // sample falls back under the threshold.
+                            if (!Shaking)
+                            {
+                                Shaking = true;
+                                FormPage.Shaking();
+                            }
+                        }
+                        else
+                        {
+                            Shaking = false;
+                        }
+
+                        last_x = x;
+                        last_y = y;
+                        last_z = z;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Registers at Game rate and allows both orientations. OnElementSelected undoes both
+        /// steps.
+        /// </summary>
+        private void OnConfigurationChanged(object sender, EventArgs e)
+        {
+            Android.Hardware.SensorManager sm = Context.GetSystemService(Android.Content.Context.SensorService) as Android.Hardware.SensorManager;
+            var sensor = sm.GetDefaultSensor(Android.Hardware.SensorType.Accelerometer);
+            sm.RegisterListener(this, sensor, Android.Hardware.SensorDelay.Game);
+            MessagingCenter.Send<MessaggioPageRenderer>(this, "allowLandScapePortrait");
+        }
+
+        /// <summary>
+        /// Unregisters this listener from every sensor and sends "preventLandScape".
+        /// </summary>
+        private void OnElementSelected(object sender, EventArgs e)
+        {
+            Android.Hardware.SensorManager sm = Context.GetSystemService(Android.Content.Context.SensorService) as Android.Hardware.SensorManager;
+            var sensor = sm.GetDefaultSensor(Android.Hardware.SensorType.Accelerometer);
+            sm.UnregisterListener(this);
+            MessagingCenter.Send<MessaggioPageRenderer>(this, "preventLandScape");
+        }
+    }
+}

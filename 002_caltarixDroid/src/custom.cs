@@ -1,0 +1,29 @@
+using caltarix.CommunityToolkit.UI.Views;
+using caltarix.Droid;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace caltarix.Droid
+{
+    /// <summary>
+    /// Button renderer that strips the native padding.
+    /// </summary>
+    class custom : ButtonRenderer
+    {
+        public custom(Android.Content.Context context) : base(context)
+        {
+            
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Button> e)
+        {
+            base.OnElementChanged(e);
+
+            // Only when both a native control and a new element exist.
+            if (Control != null && e.NewElement != null)
+            {
+                Control.SetPadding(0, 0, 0, 0);
+            }
+        }
+    }
+}
