@@ -221,7 +221,7 @@ namespace caltarix.Pages
 
             HttpResponseMessage Result = await NetworkManager.Instance.WpUpload(Nickname.Text, file);
 
-            String responseString = await Result.Content.ReadAsStringAsync();
+            String responseString = Result != null ? await Result.Content.ReadAsStringAsync() : null;
 
             Device.BeginInvokeOnMainThread(() =>
             {

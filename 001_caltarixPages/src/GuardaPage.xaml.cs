@@ -20,7 +20,7 @@ namespace caltarix.Pages
         public GuardaPage()
         {
             InitializeComponent();
-            SetHasNavigationBar(this, false);
+            NavigationPage.SetHasNavigationBar(this, false);
         }
 
         void Info(object sender, System.EventArgs e)

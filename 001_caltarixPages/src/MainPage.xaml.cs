@@ -75,6 +75,13 @@ namespace caltarix.Pages
             if (!Plugin.Connectivity.CrossConnectivity.Current.IsConnected) {
                 DisplayAlert("Attenzione", "Connessione internet assente", "Chiudi");
             }
+            // A video a notification opened before the tabs were shown.
+            if (App.VideoIdNotification != null)
+            {
+                CurrentPage = Children[1];
+                CurrentPage.Navigation.PushAsync(new PlaylistDetail(App.VideoIdNotification));
+                App.VideoIdNotification = null;
+            }
         }
     }
 }

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using caltarix.Core.Interfaces;
-using caltarix.Core.Services;
 using caltarix.Data;
-using caltarix.Pages.Handlers.Loaders;
 using Plugin.GoogleAnalytics;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -21,7 +18,7 @@ namespace caltarix.Pages
         public PlaylistDetail(Item Video)
         {
             InitializeComponent();
-            SetHasNavigationBar(this, false);
+            NavigationPage.SetHasNavigationBar(this, false);
             CurrentItem = Video;
         }
 
@@ -154,7 +151,7 @@ namespace caltarix.Pages
         public PlaylistDetail(string VideoId)
         {
             InitializeComponent();
-            SetHasNavigationBar(this, false);
+            NavigationPage.SetHasNavigationBar(this, false);
             
             DownloadData(VideoId);
         }

@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
-using caltarix.Core.Interfaces;
-using caltarix.Core.Services;
 
 using Plugin.GoogleAnalytics;
 using Plugin.SimpleAudioPlayer;
@@ -23,7 +21,7 @@ namespace caltarix.Pages
         public SinoPage()
         {
             InitializeComponent();
-            SetHasNavigationBar(this, false);
+            NavigationPage.SetHasNavigationBar(this, false);
         }
 
         protected override void OnAppearing()

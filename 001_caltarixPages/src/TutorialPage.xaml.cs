@@ -1,4 +1,3 @@
-using caltarix.Utility;
 using System;
 using System.Threading.Tasks;
 using Plugin.Settings;

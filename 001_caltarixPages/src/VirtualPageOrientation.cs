@@ -2,7 +2,6 @@ using System;
 
 namespace caltarix.Pages
 {
-    public enum PageOrientation { Horizontal, Vertical }
 
     public class PageOrientationEventArgs : EventArgs
     {

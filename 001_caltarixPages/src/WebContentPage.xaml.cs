@@ -1,4 +1,3 @@
-using caltarix.Utility;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,9 +1,10 @@
 using System.Drawing;
-using caltarix.CommunityToolkit.UI.Views;
 using caltarix.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+
+[assembly: ExportRenderer(typeof(caltarix.AdvView), typeof(caltarix.Droid.AdvViewRenderer))]
 
 namespace caltarix.Droid
 {

@@ -3,6 +3,8 @@ using caltarix.Droid;
 using Xamarin.Forms.Platform.Android;
 using Android.Graphics;
 
+[assembly: ExportRenderer(typeof(caltarix.CustomEntry), typeof(caltarix.Droid.CustomEntryRenderer))]
+
 namespace caltarix.Droid
 {
     public class CustomEntryRenderer : EntryRenderer

@@ -3,6 +3,8 @@ using caltarix.Droid;
 using Xamarin.Forms.Platform.Android;
 using Android.Graphics;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.SearchBar), typeof(caltarix.Droid.CustomSearchBarRenderer))]
+
 namespace caltarix.Droid
 {
     public class CustomSearchBarRenderer : SearchBarRenderer
@@ -18,7 +20,7 @@ namespace caltarix.Droid
             if (Control != null && e.NewElement != null)
             {
                 //remove underline
-                Control.Background = AndroidX.Core.Content.ContextCompat.GetDrawable(Context, caltarix_fm.Resource.Drawable.search_broder);
+                Control.Background = AndroidX.Core.Content.ContextCompat.GetDrawable(Context, Resource.Drawable.search_broder);
 
                 // The framework "search_plate" view draws its own underline. Making it transparent
                 // leaves only the search_broder drawable visible.

@@ -1,12 +1,13 @@
 using System.ComponentModel;
 using Android.Content;
 using Android.Webkit;
-using caltarix.CommunityToolkit.UI.Views;
 using caltarix.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
 
+
+[assembly: ExportRenderer(typeof(caltarix.CustomWebView), typeof(caltarix.Droid.CustomWebViewRenderer))]
 
 namespace caltarix.Droid
 {

@@ -4,6 +4,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using static caltarix.Common.ShakeHelper;
 
+[assembly: ExportRenderer(typeof(caltarix.Pages.MessaggioFullScreen), typeof(caltarix.Droid.MessaggioFullScreenPageRenderer))]
+
 namespace caltarix.Droid
 {
     /// <summary>
@@ -33,6 +35,25 @@ namespace caltarix.Droid
 
 		public MessaggioFullScreenPageRenderer(Android.Content.Context context) : base(context)
         {           
+        }
+
+        /// <summary>
+        /// Listens to the accelerometer while the page shows.
+        /// </summary>
+        protected override void OnElementChanged(ElementChangedEventArgs<Page> e)
+        {
+            base.OnElementChanged(e);
+            if (e.OldElement != null)
+            {
+                e.OldElement.Appearing -= OnConfigurationChanged;
+                e.OldElement.Disappearing -= OnElementSelected;
+            }
+            if (e.NewElement != null)
+            {
+                FormPage = e.NewElement as IShake;
+                e.NewElement.Appearing += OnConfigurationChanged;
+                e.NewElement.Disappearing += OnElementSelected;
+            }
         }
 
 		protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -1,4 +1,3 @@
-using caltarix.CommunityToolkit.UI.Views;
 using caltarix.Droid;
 using Xamarin.Forms;
 using Android.Graphics;
@@ -8,6 +7,8 @@ using Android.Widget;
 using Android.Views;
 using Android.Text;
 using Android.OS;
+
+[assembly: ExportRenderer(typeof(caltarix.SizeLabel), typeof(caltarix.Droid.SizeLabelRenderer))]
 
 namespace caltarix.Droid
 {

@@ -1,9 +1,10 @@
 using Android.Content;
 using Android.Views;
-using caltarix.CommunityToolkit.UI.Views;
 using caltarix.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+
+[assembly: ExportRenderer(typeof(caltarix.SwipeView), typeof(caltarix.Droid.SwipeViewRenderer))]
 
 namespace caltarix.Droid
 {

@@ -1,11 +1,11 @@
 using System;
 using Com.Google.Android.Youtube.Player;
 using caltarix.Common;
-using caltarix.CommunityToolkit.UI.Views;
 using caltarix.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using YouTubeNative.Droid;
+
+[assembly: ExportRenderer(typeof(caltarix.YTView), typeof(caltarix.Droid.YTViewRenderer))]
 
 namespace caltarix.Droid
 {

@@ -1,7 +1,8 @@
-using caltarix.CommunityToolkit.UI.Views;
 using caltarix.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+
+[assembly: ExportRenderer(typeof(Xamarin.Forms.Button), typeof(caltarix.Droid.custom))]
 
 namespace caltarix.Droid
 {

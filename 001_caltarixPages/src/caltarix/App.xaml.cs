@@ -82,9 +82,10 @@ namespace caltarix
                         if(videoId!= null)
                         {
                             var pp = new PlaylistDetail(videoId);
-                            // The cast assumes MainPage is a TabbedPage with at least two tabs;
-                            // otherwise this throws and the catch keeps the id instead.
-                            TabbedPage tabbedPage = (TabbedPage)Current.MainPage;
+                            // The casts assume MainPage is a NavigationPage showing the tabs (as
+                            // DoBack reads it); otherwise (the tutorial shows) this throws and the
+                            // catch keeps the id for the tabs to open when they appear.
+                            TabbedPage tabbedPage = (TabbedPage)((NavigationPage)Current.MainPage).CurrentPage;
                             tabbedPage.CurrentPage = tabbedPage.Children[1];
                             tabbedPage.CurrentPage.Navigation.PushAsync(pp);
                         }

@@ -1,4 +1,3 @@
-using caltarix.Services;
 using Plugin.FirebasePushNotification;
 using Plugin.GoogleAnalytics;
 using Plugin.Settings;

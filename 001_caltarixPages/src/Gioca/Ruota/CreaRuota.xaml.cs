@@ -1,5 +1,4 @@
 using caltarix.Data;
-using caltarix.Utility;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using System;

@@ -84,7 +84,7 @@ namespace caltarix.Common
                     instance.client.Timeout = TimeSpan.FromSeconds(300);
 
                     instance.YoutubeClient = new System.Net.Http.HttpClient();
-                    instance.YoutubeClient.BaseAddress = new Uri(YOUTUBE_HOST);
+                    instance.YoutubeClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("CALTARIX_GOOGLEAPIS") ?? YOUTUBE_HOST);
                     instance.YoutubeClient.Timeout = TimeSpan.FromSeconds(300);
 
                     instance.MailgunClient = new System.Net.Http.HttpClient();
@@ -92,7 +92,7 @@ namespace caltarix.Common
                     instance.MailgunClient.Timeout = TimeSpan.FromSeconds(300);
 
                     instance.WPClient = new System.Net.Http.HttpClient();
-                    instance.WPClient.BaseAddress = new Uri(HOST_WP);
+                    instance.WPClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("CALTARIX_FANART") ?? HOST_WP);
                     instance.WPClient.Timeout = TimeSpan.FromSeconds(300);
                 }
                 return instance;
