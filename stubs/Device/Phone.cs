@@ -101,6 +101,10 @@ namespace caltarix.Device
                 if (Microphone != null)
                     Environment.SetEnvironmentVariable("CALTARIX_MICROPHONE", Microphone);
 
+                // The phone is held upright when the app starts.
+                var metrics = Android.Content.Res.Resources.System.DisplayMetrics;
+                (metrics.WidthPixels, metrics.HeightPixels) = (Math.Min(metrics.WidthPixels, metrics.HeightPixels), Math.Max(metrics.WidthPixels, metrics.HeightPixels));
+
                 var launcher = Assembly.Load("caltarix.Droid").GetTypes()
                     .First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
                 ui = UiThread.Start();

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Android.Content.PM;
 using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms.Platform.Android
@@ -28,7 +29,7 @@ namespace Xamarin.Forms.Platform.Android
         readonly List<Page> modals = new List<Page>();
         List<Page> shown = new List<Page>();
         List<Element> elements = new List<Element>();
-        bool refreshing, landscape;
+        bool refreshing;
 
         internal Platform(FormsAppCompatActivity activity, Application application)
         {
@@ -59,7 +60,7 @@ namespace Xamarin.Forms.Platform.Android
         public Page ShownPage => shown.LastOrDefault();
 
         /// <summary>
-        /// The elements of the shown page (itself and all below it, visible or not, with the shown rows of its lists).
+        /// The shown pages and all below the page the user sees (visible or not, with the shown rows of lists).
         /// </summary>
         public IReadOnlyList<Element> ShownElements => elements;
 
@@ -68,7 +69,7 @@ namespace Xamarin.Forms.Platform.Android
         /// </summary>
         public bool PhoneLandscape { get; set; }
 
-        public bool Landscape => landscape;
+        public bool Landscape { get; private set; }
 
         public static IVisualElementRenderer GetRenderer(VisualElement element)
         {
@@ -203,7 +204,6 @@ namespace Xamarin.Forms.Platform.Android
             var now = new List<Element>(chain.Take(chain.Count - 1));
             bool rowsChanged = Collect(chain[chain.Count - 1], now);
             bool elementsChanged = !now.SequenceEqual(elements);
-            if (Environment.GetEnvironmentVariable("DEBUGREFRESH") != null && elementsChanged) Console.Error.WriteLine("diff: new " + string.Join(",", now.Except(elements).Select(x => x.GetType().Name + x.GetHashCode() + "<" + x.Parent?.GetType().Name)) + " old " + string.Join(",", elements.Except(now).Select(x => x.GetType().Name + x.GetHashCode())));
             if (elementsChanged)
             {
                 foreach (var element in elements.OfType<VisualElement>().Except(now.OfType<VisualElement>()).ToList())
@@ -232,7 +232,7 @@ namespace Xamarin.Forms.Platform.Android
                 elements = now;
             }
             if (pageChanged || elementsChanged || turned)
-                Layout(chain, now);
+                Layout(chain);
             SizeNativeViews();
 
             if (pageChanged)
@@ -243,7 +243,6 @@ namespace Xamarin.Forms.Platform.Android
                         p.SendAppearing();
                 }
             }
-            if (Environment.GetEnvironmentVariable("DEBUGREFRESH") != null && (pageChanged || elementsChanged || rowsChanged || turned)) Console.Error.WriteLine($"refresh page={pageChanged} el={elementsChanged} rows={rowsChanged} turned={turned} n={now.Count} " + string.Join(",", now.Select(x => x.GetType().Name + x.GetHashCode())));
             return pageChanged || elementsChanged || rowsChanged || turned;
         }
 
@@ -351,49 +350,49 @@ namespace Xamarin.Forms.Platform.Android
         bool Turn()
         {
             bool want;
-            switch (activity.RequestedOrientation.ToString())
+            switch (activity.RequestedOrientation)
             {
-                case "Portrait":
-                case "SensorPortrait":
-                case "ReversePortrait":
-                case "UserPortrait":
-                case "Nosensor":
+                case ScreenOrientation.Portrait:
+                case ScreenOrientation.SensorPortrait:
+                case ScreenOrientation.ReversePortrait:
+                case ScreenOrientation.UserPortrait:
+                case ScreenOrientation.Nosensor:
                     want = false;
                     break;
-                case "Landscape":
-                case "SensorLandscape":
-                case "ReverseLandscape":
-                case "UserLandscape":
+                case ScreenOrientation.Landscape:
+                case ScreenOrientation.SensorLandscape:
+                case ScreenOrientation.ReverseLandscape:
+                case ScreenOrientation.UserLandscape:
                     want = true;
                     break;
-                case "Locked":
-                    want = landscape;
+                case ScreenOrientation.Locked:
+                    want = Landscape;
                     break;
                 default:
                     want = PhoneLandscape;
                     break;
             }
-            if (want == landscape)
+            if (want == Landscape)
                 return false;
-            landscape = want;
+            Landscape = want;
             var metrics = activity.Resources.DisplayMetrics;
             int small = Math.Min(metrics.WidthPixels, metrics.HeightPixels);
             int large = Math.Max(metrics.WidthPixels, metrics.HeightPixels);
-            metrics.WidthPixels = landscape ? large : small;
-            metrics.HeightPixels = landscape ? small : large;
+            metrics.WidthPixels = Landscape ? large : small;
+            metrics.HeightPixels = Landscape ? small : large;
             ((AndroidDeviceInfo)Device.Info).SetScreen(metrics.WidthPixels, metrics.HeightPixels, metrics.Density);
             return true;
         }
 
-        void Layout(List<Page> chain, List<Element> now)
+        // Each shown page fills the screen; inside it Xamarin.Forms lays out what became ready (IsPlatformEnabled).
+        void Layout(List<Page> chain)
         {
             var screen = new Rectangle(Point.Zero, Device.Info.ScaledScreenSize);
-            if (chain[0].Bounds != screen)
-                chain[0].Layout(screen);
             foreach (var page in chain)
-                page.ForceLayout();
-            foreach (var layout in now.OfType<Layout>())
-                layout.ForceLayout();
+            {
+                if (page.Bounds != screen)
+                    page.Layout(screen);
+            }
         }
 
         // Native views take their element's place and size, in pixels.

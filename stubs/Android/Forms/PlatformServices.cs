@@ -97,6 +97,7 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>
         /// What Android's measuring of the native view would give, estimated plainly from the text:
         /// a character is 0.55 of the font size wide, a line 1.2 of it high; text wraps at the width.
+        /// An image is a 48 dp square.
         /// </summary>
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
         {
@@ -140,6 +141,10 @@ namespace Xamarin.Forms.Platform.Android
                     padW = 8;
                     padH = 26;
                     break;
+                case Image image when image.Source != null:
+                case ImageButton imageButton when imageButton.Source != null:
+                    // The art is missing: a blank square placeholder.
+                    return new SizeRequest(new Size(48, 48));
                 case Switch _:
                 case CheckBox _:
                 case ActivityIndicator _:

@@ -66,7 +66,7 @@ namespace Xamarin.Forms.Platform.Android
         readonly List<Timer> timers = new List<Timer>();
         readonly Stopwatch clock = Stopwatch.StartNew();
         readonly Thread thread;
-        bool running, untilIdle, stopped;
+        bool running, untilIdle, stopped, holdAfterStep;
         long until;
 
         UiThread()
@@ -132,20 +132,21 @@ namespace Xamarin.Forms.Platform.Android
 
         /// <summary>
         /// Lets the UI thread run until nothing is queued and no timer is due, waiting a little for work
-        /// that other threads are about to post (a finished file read, an answer of the local server).
+        /// that other threads are about to post (a finished file read, an answer of the local server);
+        /// 2 seconds at most (an app that keeps posting work is never idle).
         /// </summary>
         public void Idle()
         {
-            var end = Now + 2000;
             lock (gate)
             {
+                until = Now + 2000;
                 do
                 {
                     untilIdle = true;
                     Drive();
                     Monitor.Wait(gate, 50);
                 }
-                while (queue.Count > 0 && Now < end && !stopped);
+                while (queue.Count > 0 && Now < until && !stopped);
             }
         }
 
@@ -171,15 +172,14 @@ namespace Xamarin.Forms.Platform.Android
                 {
                     error = e;
                 }
-                done = true;
+                done = holdAfterStep = true;
             });
             lock (gate)
             {
+                until = long.MaxValue;
+                untilIdle = true;
                 while (!done && !stopped)
-                {
-                    untilIdle = true;
                     Drive();
-                }
             }
             if (error != null)
                 throw error;
@@ -257,7 +257,7 @@ namespace Xamarin.Forms.Platform.Android
                             return;
                         if (running)
                         {
-                            step = Next();
+                            step = Now < until ? Next() : null;
                             if (step != null)
                                 break;
                             long now = Now;
@@ -284,6 +284,14 @@ namespace Xamarin.Forms.Platform.Android
                 catch (Exception e)
                 {
                     Crashed?.Invoke(e);
+                }
+                lock (gate)
+                {
+                    if (holdAfterStep)
+                    {
+                        holdAfterStep = running = false;
+                        Monitor.PulseAll(gate);
+                    }
                 }
             }
         }
