@@ -56,7 +56,7 @@ namespace caltarix.Pages
             if (!Loaded)
             {
                 Loaded = true;
-                CellHeight = 25 + (Gallery.Width - Gallery.Padding.Left * 2) / 3;
+                CellHeight = 25 + (Application.Current.MainPage.Width - Gallery.Padding.Left * 2) / 3;
                 Gallery.RowDefinitions.Add(
                     new RowDefinition { Height = new GridLength(CellHeight) }
                 );

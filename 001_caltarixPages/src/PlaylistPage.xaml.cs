@@ -66,6 +66,8 @@ namespace caltarix.Pages
                 {
                     this.PlaylistView.ItemsSource = null;
                     ResponseSearch = null;
+                    NextPageToken = null;
+                    AlreadyLoaded = false;
                     DownloadData();
                 }
             };

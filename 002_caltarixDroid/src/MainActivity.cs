@@ -52,7 +52,8 @@ namespace caltarix.Droid
         }
 
         /// <summary>
-        /// Leaves the video's fullscreen first, then pops the current tab's page.
+        /// Leaves the video's fullscreen first, then pops the current tab's page; a modal page on top is
+        /// closed by the activity's own back.
         /// </summary>
         public override void OnBackPressed()
         {
@@ -61,7 +62,7 @@ namespace caltarix.Droid
             {
                 Player.SetFullscreen(false);
             }
-            else if (app.DoBack)
+            else if (app.DoBack && app.MainPage.Navigation.ModalStack.Count == 0)
             {
                 app.Pop();
             }

@@ -442,6 +442,10 @@ namespace caltarix.Device
             }
         }
 
+        // The links of the page a web view shows, which `tap ADDRESS` follows.
+        static IEnumerable<string> WebLinks(Android.Webkit.WebView web) =>
+            System.Text.RegularExpressions.Regex.Matches(web?.Data ?? "", "<a href=\"([^\"]*)\"").Select(m => System.Net.WebUtility.HtmlDecode(m.Groups[1].Value));
+
         Element FindOnScreen(string target, bool hidden = false) => Matches(target, hidden).FirstOrDefault();
 
         T Find<T>(string target, bool hidden = false) where T : class
@@ -472,6 +476,12 @@ namespace caltarix.Device
                     element = ((IElementController)itemsView).LogicalChildren.Where(c => c.BindingContext != null).ElementAtOrDefault(index);
                 else
                     element = Matches(target.Substring(0, space)).Distinct().ElementAtOrDefault(index);
+            }
+            var web = element == null ? Visible(Platform.ShownPage).OfType<Xamarin.Forms.WebView>().Select(v => (Platform.GetRenderer(v) as WebViewRenderer)?.Control).FirstOrDefault(w => WebLinks(w).Contains(target)) : null;
+            if (web != null)
+            {
+                web.TapLink(target);
+                return;
             }
             if (element == null)
             {
@@ -706,6 +716,8 @@ namespace caltarix.Device
                 if (itemsView.RemainingItemsThreshold >= 0)
                     itemsView.SendRemainingItemsThresholdReached();
             }
+            else if (element is ScrollView scroll)
+                ((IScrollViewController)scroll).SetScrolledPosition(0, Math.Max(0, Math.Min(scroll.ScrollY + scroll.Height, scroll.ContentSize.Height - scroll.Height)));
             else
                 Print("? no list \"" + name + "\" on the screen");
         }
@@ -764,6 +776,7 @@ namespace caltarix.Device
                         break;
                     case Xamarin.Forms.WebView web:
                         line = "web: " + ((web.Source as UrlWebViewSource)?.Url ?? (web.Source is HtmlWebViewSource ? "(html)" : ""));
+                        line += string.Concat(WebLinks((Platform.GetRenderer(web) as WebViewRenderer)?.Control).Select(l => " <" + l + ">"));
                         break;
                     case ActivityIndicator indicator when indicator.IsRunning:
                         line = "(loading)";

@@ -1,5 +1,6 @@
 // The stand-in phone's program: starts the app and reads the phone's input, a line each:
 //   tap NAME|TEXT [INDEX]   tap an element by x:Name or visible text (button, tappable view, list row, tab, switch)
+//                           or a link of a web page by its address (shown as <ADDRESS> after "web:")
 //   type NAME TEXT          type into an Entry / Editor / SearchBar (a SearchBar then searches)
 //   pick NAME INDEX|TEXT    choose in a Picker
 //   toggle NAME             turn a Switch / CheckBox
@@ -8,7 +9,7 @@
 //   back, rotate, shake     the phone's back button, turning the phone, shaking it
 //   notify KEY=VALUE ...    open a push notification with this data (videoId=ID)
 //   drag NAME X1 Y1 X2 Y2   a finger on the element's native view, in pixels
-//   scroll NAME             scroll a list down by a screen
+//   scroll NAME             scroll a list or scroll view down by a screen
 //   pause, resume           the app goes to the background and comes back
 //   wait SECONDS, screen, quit (end of input also quits)
 // Options: --storage DIR, --pictures DIR, --microphone WAV (defaults: CALTARIX_STORAGE, CALTARIX_PICTURES,

@@ -1,7 +1,8 @@
 // Stands in for the SkiaSharp.Views.Forms package (SKCanvasView, SKPaintSurfaceEventArgs, ToSKColor, ToSKPoint).
 // SKCanvasView paints for real: InvalidateSurface (and each new size, as the native view redraws when laid
 // out) makes a raster SKSurface of the view's size times the screen density, kept while the size stays, and
-// raises PaintSurface on the calling thread. SaveSnapshot(path) writes the last painted image as PNG.
+// raises PaintSurface on the calling thread; each paint starts with the canvas's matrix and clip fresh, as on
+// Android. SaveSnapshot(path) writes the last painted image as PNG.
 using System;
 using System.IO;
 using SkiaSharp;
@@ -45,7 +46,9 @@ namespace SkiaSharp.Views.Forms
                     surface = SKSurface.Create(info);
                 }
                 CanvasSize = new SKSize(width, height);
+                int fresh = surface.Canvas.Save();
                 PaintSurface?.Invoke(this, new SKPaintSurfaceEventArgs(surface, info));
+                surface.Canvas.RestoreToCount(fresh);
                 surface.Canvas.Flush();
             }
         }

@@ -1,6 +1,7 @@
 // Stands in for Android.Widget, Android.Webkit and AndroidX.AppCompat.Widget: the widgets renderers use
 // as their native controls, each keeping the state it is given (text, size, colours, typeface, lines,
-// alignment; the web view's loaded page and settings; the search view's plate).
+// alignment; the web view's loaded page, settings and client, to which a tapped link goes; the search view's
+// plate).
 using Android.Content;
 using Android.Graphics;
 using Android.Text;
@@ -166,5 +167,23 @@ namespace Android.Webkit
             Data = data;
             Url = "data:" + mimeType + ";charset=" + encoding + ",";
         }
+
+        WebViewClient client;
+
+        public void SetWebViewClient(WebViewClient client) => this.client = client;
+
+        /// <summary>
+        /// The stand-in's, for the phone: the user taps a link of the page; the client may take it over.
+        /// </summary>
+        public void TapLink(string url)
+        {
+            if (client?.ShouldOverrideUrlLoading(this, url) != true)
+                Url = url;
+        }
+    }
+
+    public class WebViewClient
+    {
+        public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
     }
 }

@@ -204,17 +204,17 @@ namespace Xamarin.Forms.Platform.Android
             var now = new List<Element>(chain.Take(chain.Count - 1));
             bool rowsChanged = Collect(chain[chain.Count - 1], now);
             bool elementsChanged = !now.SequenceEqual(elements);
+            // As on Android, a covered page (under a pushed or modal page, another tab) keeps its renderers;
+            // they go when their element leaves the app.
+            foreach (var element in renderers.Keys.Except(now.OfType<VisualElement>()).Where(e => !InApp(e)).ToList())
+            {
+                var renderer = renderers[element];
+                renderers.Remove(element);
+                renderer.SetElement(null);
+                renderer.Dispose();
+            }
             if (elementsChanged)
             {
-                foreach (var element in elements.OfType<VisualElement>().Except(now.OfType<VisualElement>()).ToList())
-                {
-                    if (renderers.TryGetValue(element, out var renderer))
-                    {
-                        renderers.Remove(element);
-                        renderer.SetElement(null);
-                        renderer.Dispose();
-                    }
-                }
                 foreach (var element in now.OfType<VisualElement>())
                 {
                     element.IsPlatformEnabled = true;
@@ -246,6 +246,13 @@ namespace Xamarin.Forms.Platform.Android
             return pageChanged || elementsChanged || rowsChanged || turned;
         }
 
+        bool InApp(Element element)
+        {
+            while (element.Parent != null && !(element.Parent is Application))
+                element = element.Parent;
+            return element == application.MainPage || modals.Contains(element);
+        }
+
         // The element and all below it, in tree order; lists give their shown rows. True when the rows changed.
         bool Collect(Element element, List<Element> into)
         {
@@ -269,12 +276,13 @@ namespace Xamarin.Forms.Platform.Android
             return changed;
         }
 
-        // The rows that fill the list's height from its first shown row; each new one gets ItemAppearing.
+        // The rows that fill the list's height from its first shown row (back at the top when the list empties);
+        // each new one gets ItemAppearing.
         bool ShowRows(ListView list)
         {
             var templated = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
             firstRows.TryGetValue(list, out int first);
-            first = Math.Max(0, Math.Min(first, templated.Count - 1));
+            first = firstRows[list] = Math.Max(0, Math.Min(first, templated.Count - 1));
             var now = new List<Cell>();
             double y = 0;
             for (int i = first; i < templated.Count && (y < list.Height || now.Count == 0) && list.Height > 0; i++)

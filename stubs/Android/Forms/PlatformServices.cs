@@ -1,7 +1,8 @@
 // Stands in for the services Xamarin.Forms.Platform.Android gives Xamarin.Forms (AndroidPlatformServices,
 // AndroidTicker, AndroidDeviceInfo, Deserializer, ResourcesProvider): the UI thread and its timers, the
 // animation ticker, the browser, font sizes, a plain text-size estimate in place of Android's measuring,
-// the screen, Application.Properties kept in a file of the phone's storage folder, and the system styles.
+// the screen, Application.Properties kept in a file of the phone's storage folder, the app's isolated storage
+// (a folder there), and the system styles.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -83,7 +84,7 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("no isolated storage on the stand-in phone");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new IsolatedStorageFile();
 
         /// <summary>
         /// The browser opens the address: the phone shows it.
@@ -118,13 +119,13 @@ namespace Xamarin.Forms.Platform.Android
                     minH = 48;
                     break;
                 case Entry entry:
-                    text = string.IsNullOrEmpty(entry.Text) ? entry.Placeholder : entry.Text;
+                    text = (string.IsNullOrEmpty(entry.Text) ? entry.Placeholder : entry.Text) ?? "";
                     fontSize = entry.FontSize;
                     padW = 8;
                     padH = 26;
                     break;
                 case Editor editor:
-                    text = string.IsNullOrEmpty(editor.Text) ? editor.Placeholder : editor.Text;
+                    text = (string.IsNullOrEmpty(editor.Text) ? editor.Placeholder : editor.Text) ?? "";
                     fontSize = editor.FontSize;
                     padW = 8;
                     padH = 26;
@@ -219,6 +220,33 @@ namespace Xamarin.Forms.Platform.Android
             OnPropertyChanged(nameof(PixelScreenSize));
             OnPropertyChanged(nameof(ScaledScreenSize));
         }
+    }
+
+    /// <summary>
+    /// The app's isolated storage (UriImageSource keeps its image cache there): the "files" folder of the phone's
+    /// storage folder (env CALTARIX_STORAGE, default "&lt;current directory&gt;/phone"), read at each use.
+    /// </summary>
+    class IsolatedStorageFile : IIsolatedStorageFile
+    {
+        static string Full(string path)
+        {
+            var storage = Environment.GetEnvironmentVariable("CALTARIX_STORAGE");
+            if (string.IsNullOrEmpty(storage))
+                storage = Path.Combine(Directory.GetCurrentDirectory(), "phone");
+            return Path.Combine(storage, "files", path);
+        }
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult((DateTimeOffset)File.GetLastWriteTimeUtc(Full(path)));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
     }
 
     /// <summary>

@@ -273,7 +273,28 @@ namespace Xamarin.Forms.Platform.Android
         {
             base.OnElementChanged(e);
             if (e.NewElement != null && Control == null)
+            {
                 SetNativeControl(new global::Android.Webkit.WebView(Context));
+                Control.SetWebViewClient(new FormsWebViewClient(this));
+            }
+        }
+
+        // A tapped link asks the element's Navigating first; a cancelled navigation stays on the page.
+        class FormsWebViewClient : global::Android.Webkit.WebViewClient
+        {
+            readonly WebViewRenderer renderer;
+
+            public FormsWebViewClient(WebViewRenderer renderer)
+            {
+                this.renderer = renderer;
+            }
+
+            public override bool ShouldOverrideUrlLoading(global::Android.Webkit.WebView view, string url)
+            {
+                var args = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url);
+                ((IWebViewController)renderer.Element).SendNavigating(args);
+                return args.Cancel;
+            }
         }
     }
 
