@@ -77,10 +77,12 @@ namespace caltarix.Tests
         }
 
         [Fact]
-        public void BackClosesAPushedPageAndAModalOverATabRoot()
+        public void BackClosesAModalOrAPushedPage()
         {
-            StartOn("tab_home");
-            Do("tap ?");
+            Start(false);
+            Do("tap Privacy", "back");
+            Assert.Empty(Modals);
+            Do("tap Entra", "tap ?");
             Shown<InfoHome>();
             Do("back");
             Shown<HomePage>();

@@ -122,6 +122,12 @@ namespace caltarix.Tests
             var screen = Do("tap Battitempo");
             Assert.DoesNotContain("Non mostrare più", screen);
             Assert.Contains("Record 10s\n5\nRecord 30s\n--\n", screen);
+            // A lower count than the record leaves it.
+            Phone.OnUi(() => Application.Current.Properties["record_10"] = "9");
+            action = Named<Label>("ActionText");
+            Do("tap " + action.Text, "tap START");
+            Until(() => action.Text == "NUOVA SFIDA", 16);
+            Assert.Equal("9", Phone.OnUi(() => Application.Current.Properties["record_10"]));
         }
     }
 }
