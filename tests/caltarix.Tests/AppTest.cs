@@ -69,6 +69,19 @@ namespace caltarix.Tests
             }
         }
 
+        /// <summary>Runs the phone until its screen shows the text, at most the given seconds; returns the screen.</summary>
+        protected string WaitFor(string text, double seconds = 10)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            string screen;
+            while (!(screen = Phone.Screen()).Contains(text))
+            {
+                Assert.True(DateTime.Now < end, "timed out waiting for " + text);
+                Phone.Run(TimeSpan.FromMilliseconds(100));
+            }
+            return screen;
+        }
+
         protected T Shown<T>() where T : Page => Assert.IsType<T>(Phone.Shown);
 
         protected T Named<T>(string name) where T : Element => Assert.IsAssignableFrom<T>(Phone.Find(name));

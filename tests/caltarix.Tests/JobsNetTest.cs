@@ -46,7 +46,8 @@ namespace caltarix.Tests
         public void HomeVideoComesFromDriveAndPlayOpensTheGateForItsYouTubeAddress()
         {
             Start(false);
-            Do("tap Entra", "wait 1");
+            Do("tap Entra");
+            WaitFor("btn_youtube_new");
             var video = Named<ContentView>("HomeVideo");
             Assert.IsType<StreamImageSource>(Phone.OnUi(() => video.Content.LogicalChildren.OfType<Image>().First().Source));
             Do("tap btn_youtube_new");
@@ -58,7 +59,8 @@ namespace caltarix.Tests
         public void FavouritesStarAddsAndRemovesAndTheListIsKeptAcrossRestarts()
         {
             StartOn("tab_guarda");
-            Do("notify videoId=fKm-r5kJP1V", "wait 1");
+            Do("notify videoId=fKm-r5kJP1V");
+            WaitFor("Album completo");
             Assert.Contains("Video aggiunto ai preferiti", Do("tap PreferitiButton"));
             Do("answer OK");
             Phone.Stop();
@@ -80,12 +82,13 @@ namespace caltarix.Tests
             for (int i = 0; i < 8; i++)
                 Do("scroll PlaylistView");
             Until(() => Count(list) == 53);
-            Do("type SearchField Sfida", "wait 1");
+            Do("type SearchField Sfida");
+            Until(() => Count(list) == 6);
             var found = Phone.OnUi(() => list.ItemsSource.Cast<Data.Item>().ToList());
             Assert.Equal(6, found.Count);
             Assert.All(found, v => Assert.Contains("Sfida", v.snippet.title + v.snippet.description));
-            Do("type SearchField", "wait 1");
-            Assert.Equal(50, Phone.OnUi(() => Count(list)));
+            Do("type SearchField");
+            Until(() => Count(list) == 50);
             Assert.Equal("Vlog della settimana 1", Phone.OnUi(() => ((Data.Item)list.ItemsSource.Cast<object>().First()).snippet.title));
         }
 
@@ -94,10 +97,10 @@ namespace caltarix.Tests
         {
             const string link = "https://www.youtube.com/channel/YOUR_YOUTUBE_CHANNEL_ID";
             StartOn("tab_guarda");
-            var screen = Do("notify videoId=fKm-r5kJP1V", "wait 1");
+            Do("notify videoId=fKm-r5kJP1V");
+            var screen = WaitFor("web: (html) <" + link + ">");
             Assert.Contains("Album completo", screen);
             Assert.Contains("2024", Named<Label>("DateLabel").Text);
-            Assert.Contains("web: (html) <" + link + ">", screen);
             Assert.Equal("fKm-r5kJP1V", ((MainActivity)Phone.Activity).Player.VideoId);
             Do("tap " + link);
             Shown<AdvContentPage>();
@@ -108,12 +111,12 @@ namespace caltarix.Tests
         public void FanGalleryLoadsPagesOf21InThreeColumnsMoreOnScrollAndTapShowsTheDetail()
         {
             StartOn("tab_fan");
-            Do("tap Galleria", "wait 1");
+            Do("tap Galleria");
             var grid = Named<Grid>("Gallery");
-            Assert.Equal(21, Phone.OnUi(() => grid.Children.Count));
+            Until(() => grid.Children.Count == 21);
             Assert.Equal(new[] { 0, 1, 2 }, Phone.OnUi(() => grid.Children.Where(c => Grid.GetRow(c) == 0).Select(Grid.GetColumn).ToArray()));
-            Do("scroll ScrollGrid", "scroll ScrollGrid", "wait 1");
-            Assert.True(Phone.OnUi(() => grid.Children.Count) > 21);
+            Do("scroll ScrollGrid", "scroll ScrollGrid");
+            Until(() => grid.Children.Count > 21);
             Do("tap Giulia");
             Assert.Equal("Giulia", Shown<GalleryDetail>().FindByName<Label>("Nickname").Text);
         }
@@ -123,10 +126,11 @@ namespace caltarix.Tests
         {
             StartOn("tab_fan");
             Picture(Dir, "disegno.png", Png);
-            Do("tap Carica", "tap CaricaButton", "answer Foto da rullino", "tap Checkbox", "type Nickname Pippo", "tap Invia", "wait 1");
-            Shown<CaricaResult>();
-            Do("tap Chiudi", "tap Galleria", "wait 1");
+            Do("tap Carica", "tap CaricaButton", "answer Foto da rullino", "tap Checkbox", "type Nickname Pippo", "tap Invia");
+            Until(() => Phone.Shown is CaricaResult);
+            Do("tap Chiudi", "tap Galleria");
             var grid = Named<Grid>("Gallery");
+            Until(() => grid.Children.Count > 0);
             var first = Phone.OnUi(() => ((GalleryCell)grid.Children[0]).ImageFile);
             Assert.Equal("Pippo", first.fanart_meta_fields.autore);
             using var http = new HttpClient();
@@ -137,8 +141,9 @@ namespace caltarix.Tests
         public void InfoAdvViewTakesItsImageAndLinkFromTheDriveAdFile()
         {
             StartOn("tab_fan");
-            Do("tap ?", "wait 1");
+            Do("tap ?");
             var adv = Named<AdvView>("Adv");
+            Until(() => adv.Source is UriImageSource);
             Assert.Contains("/drive/v3/files/1HF7KVMLp7hvdCTquY1XVcKGAFRFWa94H?alt=media", Phone.OnUi(() => ((UriImageSource)adv.Source).Uri.ToString()));
             Do("tap Adv");
             Assert.Equal("https://ads.app.example/android", Gate());

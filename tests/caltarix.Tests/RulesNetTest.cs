@@ -36,7 +36,8 @@ namespace caltarix.Tests
             Assert.Contains("Selezionare un'immagine", Do("tap Invia"));
             JobsNetTest.Picture(Dir, "vuota.png", new byte[0]);
             Do("answer Chiudi", "tap CaricaButton", "answer Foto da rullino");
-            Assert.Contains("C'è un problema nell'inviare la tua Fan Art", Do("tap Invia", "wait 1"));
+            Do("tap Invia");
+            WaitFor("C'è un problema nell'inviare la tua Fan Art");
             Shown<CaricaPage>();
         }
     }
