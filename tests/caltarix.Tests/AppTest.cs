@@ -76,15 +76,28 @@ namespace caltarix.Tests
             string screen;
             while (!(screen = Phone.Screen()).Contains(text))
             {
-                Assert.True(DateTime.Now < end, "timed out waiting for " + text);
+                Assert.True(DateTime.Now < end, "timed out waiting for " + text + " on\n" + screen);
                 Phone.Run(TimeSpan.FromMilliseconds(100));
             }
             return screen;
         }
 
-        protected T Shown<T>() where T : Page => Assert.IsType<T>(Phone.Shown);
+        /// <summary>The shown page, once it is a T (at most 10 s).</summary>
+        protected T Shown<T>() where T : Page
+        {
+            for (var end = DateTime.Now.AddSeconds(10); !(Phone.Shown is T) && DateTime.Now < end;)
+                Phone.Run(TimeSpan.FromMilliseconds(100));
+            return Assert.IsType<T>(Phone.Shown);
+        }
 
-        protected T Named<T>(string name) where T : Element => Assert.IsAssignableFrom<T>(Phone.Find(name));
+        /// <summary>The element of the screen with that name or text, once it shows (at most 10 s).</summary>
+        protected T Named<T>(string name) where T : Element
+        {
+            Element found;
+            for (var end = DateTime.Now.AddSeconds(10); (found = Phone.Find(name)) == null && DateTime.Now < end;)
+                Phone.Run(TimeSpan.FromMilliseconds(100));
+            return Assert.IsAssignableFrom<T>(found);
+        }
 
         public void Dispose()
         {

@@ -129,11 +129,13 @@ namespace caltarix.Tests
         public void MessaggioKeepsTextColoursAndFontBlinksAndGoesFullScreen()
         {
             StartOn("tab_gioca");
-            Assert.Contains("CALTARIX", Do("tap Messaggio", "wait 1"));
+            Do("tap Messaggio");
+            WaitFor("CALTARIX");
             Assert.Equal(1, SensorManager.ListenerCount);
             Do("tap settings", "type Testo CIAO", "pick Colore Rosso", "pick ColoreSfondo Giallo", "tap FontTesto", "tap Bangers", "tap back");
             Restart();
-            Do("tap Messaggio", "wait 1");
+            Do("tap Messaggio");
+            WaitFor("CIAO");
             var testo = Named<SizeLabel>("Testo");
             Assert.Equal("CIAO", testo.Text);
             Assert.True(testo.FontSize > 100);
@@ -143,10 +145,11 @@ namespace caltarix.Tests
             Assert.Equal((Color.Yellow, Color.Red), Phone.OnUi(() => (testo.TextColor, testo.BackgroundColor)));
             Do("tap Testo", "wait 1.1");
             Assert.Equal((Color.Red, Color.Yellow), Phone.OnUi(() => (testo.TextColor, testo.BackgroundColor)));
-            Assert.Contains("CIAO", Do("rotate", "wait 1"));
-            Shown<MessaggioFullScreen>();
             Do("rotate");
-            Shown<MessaggioPage>();
+            WaitFor("MessaggioFullScreen");
+            WaitFor("CIAO");
+            Do("rotate");
+            WaitFor("> MessaggioPage");
             Do("back");
             Assert.Equal(0, SensorManager.ListenerCount);
         }

@@ -78,7 +78,8 @@ namespace caltarix.Tests
         {
             StartOn("tab_guarda");
             var list = Playlist(Phone, GuardaPage.PLAYLIST_TUTTI);
-            Until(() => Count(list) == 50);
+            var overlay = Phone.OnUi(() => list.FindByName<View>("Overlay"));
+            Until(() => Count(list) == 50 && !overlay.IsVisible);
             for (int i = 0; i < 8; i++)
                 Do("scroll PlaylistView");
             Until(() => Count(list) == 53);
