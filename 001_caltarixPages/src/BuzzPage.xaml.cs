@@ -61,6 +61,7 @@ namespace caltarix.Pages
             var s = typeof(App).GetTypeInfo().Assembly.GetManifestResourceStream("caltarix.Sounds." + CurrentSound);
             var Player = CrossSimpleAudioPlayer.Current;
             Player.Load(s);
+            s.Dispose();
         }
 
         // IBuzz implementation

@@ -110,6 +110,7 @@ namespace caltarix.Pages
                     W / 10,
                     H / 10,
                     BackGround);
+                BackGround.Dispose();
             }
 
             SKPaint dotPaint = new SKPaint
@@ -163,6 +164,8 @@ namespace caltarix.Pages
                 Canvas.DrawCircle(Offset + W / 4 * 3, Offset2 + H / 4 * 2, DotRadius, dotPaint);
                 Canvas.DrawCircle(Offset + W / 4 * 3, Offset2 + H / 4 * 3, DotRadius, dotPaint);
             }
+
+            dotPaint.Dispose();
         }
     }
 }

@@ -135,7 +135,7 @@ namespace caltarix.Pages
 
             if (DeviceInfo.Platform == DevicePlatform.Android)
             {
-                GoogleAnalytics.Current.Tracker.SendView("Guarda - Tutti");
+                GoogleAnalytics.Current.Tracker.SendView("Guarda - Ricette");
             }
         }
         void Preferiti(object sender, System.EventArgs e)

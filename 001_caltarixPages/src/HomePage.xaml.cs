@@ -48,7 +48,16 @@ namespace caltarix.Pages
 
             Loaded = true;
 
-            await LoadHomeVideo();
+            try
+            {
+                await LoadHomeVideo();
+            }
+            catch (Exception)
+            {
+                ActivityIndicator.IsVisible = false;
+                ActivityIndicator.IsRunning = false;
+                Overlay.IsVisible = false;
+            }
 
             if (DeviceInfo.Platform == DevicePlatform.Android)
                 GoogleAnalytics.Current.Tracker.SendView("HomePage");
@@ -62,7 +71,7 @@ namespace caltarix.Pages
 
         public Task LoadHomeVideo()
         {
-            return Task.Factory.StartNew(async () =>
+            return Task.Run(async () =>
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {

@@ -291,7 +291,7 @@ namespace caltarix.Pages
                         "Scegli sempre sfide sicure condividendole con la tua famiglia e abbi cura delle persone e delle cose che ti circondano.</p>" +
                         "<p>Buon Gioco</p>";
                     TitleImage.Source = "battitempo_title";
-                    if (DeviceInfo.Platform == DevicePlatform.Android) GoogleAnalytics.Current.Tracker.SendView("Info - Clessidra2");
+                    if (DeviceInfo.Platform == DevicePlatform.Android) GoogleAnalytics.Current.Tracker.SendView("Info - Battito");
                     break;
                 case Sezione.BattitoSettings:
                     Description.Text = "<p>Dai il via al conto alla rovescia con le nostre voci di famiglia e, quando parte il countdown, divertiti a fare un rumore più volte che puoi. " +
@@ -301,14 +301,14 @@ namespace caltarix.Pages
                         "Scegli sempre sfide sicure condividendole con la tua famiglia e abbi cura delle persone e delle cose che ti circondano.</p>" +
                         "<p>Buon Gioco</p>";
                     TitleImage.Source = "battitempo_title";
-                    if (DeviceInfo.Platform == DevicePlatform.Android) GoogleAnalytics.Current.Tracker.SendView("Info - Clessidra2");
+                    if (DeviceInfo.Platform == DevicePlatform.Android) GoogleAnalytics.Current.Tracker.SendView("Info - Battito Settings");
                     break;
                 case Sezione.Sino:
                     Description.Text = "<p>Tappa il bottone e divertiti a sentire i <b>Sì e i No della Famiglia CALTARIX</b>: usali in modo creativo per rispondere alle " +
                         "domande più pazze e fare scherzi in famiglia e con gli amici.</p>" +
                         "<p>Ci sono (a rotazione) 20 Sì e 20 No da scoprire con le voci di <b>Sofia, Luca, Chiara e Marco</b>.</p>";
                     TitleImage.Source = "si_no_title";
-                    if (DeviceInfo.Platform == DevicePlatform.Android) GoogleAnalytics.Current.Tracker.SendView("Info - Clessidra2");
+                    if (DeviceInfo.Platform == DevicePlatform.Android) GoogleAnalytics.Current.Tracker.SendView("Info - Sino");
                     break;
             }
 

@@ -9,6 +9,7 @@ namespace caltarix.Pages
     public partial class MessaggioFullScreen : ContentPage
     {
         bool Blinking = false;
+        int BlinkTimer = 0;
         Color TextColor = Color.Black;
         Color BGColor = Color.White;
 
@@ -99,7 +100,8 @@ namespace caltarix.Pages
 
             Blinking = true;
 
-            Device.StartTimer(new TimeSpan(0, 0, 0, 0, 1000), ShouldBlink);
+            int timer = ++BlinkTimer;
+            Device.StartTimer(new TimeSpan(0, 0, 0, 0, 1000), () => timer == BlinkTimer && ShouldBlink());
         }
 
         bool ShouldBlink()
@@ -136,6 +138,7 @@ namespace caltarix.Pages
                 case PageOrientation.Horizontal:
                     break;
                 case PageOrientation.Vertical:
+                    Blinking = false;
                     Navigation.PopModalAsync();
                     break;
                 default:

@@ -12,6 +12,7 @@ namespace caltarix.Pages
     public partial class MessaggioPage : ContentPage, IMessaggio, IMessaggioFont, ShakeHelper.IShake
     {
         bool Blinking = false;
+        int BlinkTimer = 0;
         Color TextColor = Color.Black;
         Color BGColor = Color.White;
         string FontIos = "LuckiestGuy-Regular";
@@ -26,6 +27,7 @@ namespace caltarix.Pages
         }
         protected override void OnSizeAllocated(double width, double height)
         {
+            base.OnSizeAllocated(width, height);
             var currentPage = Application.Current.MainPage;
             if(currentPage is NavigationPage navPage2)
             {
@@ -38,7 +40,6 @@ namespace caltarix.Pages
                     {
                         var orientationChanged = _width != width;
                         var initialized = !_width.Equals(-1);
-                        base.OnSizeAllocated(width, height);
                         if (_width.Equals(width) && _height.Equals(height))
                         {
                             return;
@@ -170,7 +171,8 @@ namespace caltarix.Pages
 
             Blinking = true;
 
-            Device.StartTimer(new TimeSpan(0, 0, 0, 0, 1000), ShouldBlink);
+            int timer = ++BlinkTimer;
+            Device.StartTimer(new TimeSpan(0, 0, 0, 0, 1000), () => timer == BlinkTimer && ShouldBlink());
         }
 
         bool ShouldBlink()

@@ -52,6 +52,8 @@ namespace caltarix.Pages
                 {
                     ResponseSearch = null;
                     PlaylistView.ItemsSource = null;
+                    NextPageToken = null;
+                    AlreadyLoaded = false;
                     DownloadData();
                 }
                 else
@@ -115,7 +117,7 @@ namespace caltarix.Pages
             var OldData = this.PlaylistView.ItemsSource as List<Data.Item>;
             if (!AlreadyLoaded || NextPageToken != null)
             {
-                if (IDs == GuardaPage.PLAYLIST_TUTTI && ResponseSearch != null)
+                if (IDs == GuardaPage.PLAYLIST_TUTTI && ResponseSearch == null)
                 {
                     Response = await Common.NetworkManager.Instance.AllVideos(IDs, NextPageToken);
                 } else if (ResponseSearch != null) {

@@ -61,7 +61,7 @@ namespace caltarix.Pages
 
                 player.Load(LoadSound("no0" + countNo.ToString() + ".wav"));
 
-                pausa = (int)player.Duration * 1500;
+                pausa = (int)(player.Duration * 1500);
                 if (pausa < 1000)
                 {
                     pausa = 1000;
@@ -93,7 +93,7 @@ namespace caltarix.Pages
 
                 player.Load(LoadSound("si0" + countSi.ToString() + ".wav"));
 
-                pausa = (int)player.Duration * 1500;
+                pausa = (int)(player.Duration * 1500);
                 if (pausa < 1000)
                 {
                     pausa = 1000;

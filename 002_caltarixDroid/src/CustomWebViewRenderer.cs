@@ -14,7 +14,8 @@ namespace caltarix.Droid
     public class CustomWebViewRenderer : WebViewRenderer
     {
         /// <summary>
-        /// Ensures the HTML is built only once. Later Source changes are ignored.
+        /// Ensures the HTML is built only once, when the element has its Source and its width.
+        /// Later Source changes are ignored.
         /// </summary>
         private bool Loaded;
 
@@ -32,7 +33,7 @@ namespace caltarix.Droid
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            if (e.PropertyName == "Source" && !this.Loaded)
+            if ((e.PropertyName == "Source" || e.PropertyName == "Width") && !this.Loaded && ((CustomWebView)sender).Source != null && ((CustomWebView)sender).Width > 0)
             {
                 this.Loaded = true;
                 CustomWebView wbn = (CustomWebView)sender;
@@ -46,7 +47,7 @@ namespace caltarix.Droid
 
 // The element's width is written as a CSS max-width in px. Example: a width of 320 gives
 // max-width:320px. The break rules wrap long words and links instead of overflowing.
-htmlText1 = "<html><head><style>*{ overflow-wrap: break-word;word-wrap: break-word;-ms-word-break: break-all;word-break: break-all;word-break: break-word;max-width:" + ((CustomWebView)sender).Width.ToString() + "px;max-height:100000000px;padding:0;margin:0;}</style></head><body>" + htmlText1 + "</body></html>";
+htmlText1 = "<html><head><style>*{ overflow-wrap: break-word;word-wrap: break-word;-ms-word-break: break-all;word-break: break-all;word-break: break-word;max-width:" + ((CustomWebView)sender).Width.ToString(System.Globalization.CultureInfo.InvariantCulture) + "px;max-height:100000000px;padding:0;margin:0;}</style></head><body>" + htmlText1 + "</body></html>";
                 Control.LoadData(htmlText1, "text/html", "utf-8");
                 Control.Settings.JavaScriptEnabled = true;
                 Control.Settings.DomStorageEnabled = true;

@@ -44,20 +44,22 @@ namespace caltarix.Droid
             // Only y is clamped. A drag above the view reports y = 0.
             if (y < 0)
                 y = 0;
-            if (y > this.Height)
-                y = (double)this.Height;
+            if (y > ((VisualElement)this.Element).Height)
+                y = ((VisualElement)this.Element).Height;
+            // The event is recycled once this handler returns, so its action is read now.
+            var action = e.Event.Action;
             Device.BeginInvokeOnMainThread((System.Action)(() =>
             {
                 // Scroll counts as a move and Cancel as an end. Any other action is ignored.
-                if (e.Event.Action == MotionEventActions.Down)
+                if (action == MotionEventActions.Down)
                     (this.Element as SwipeView).TouchesBegan(x, y);
-                else if (e.Event.Action == MotionEventActions.Move)
+                else if (action == MotionEventActions.Move)
                     (this.Element as SwipeView).TouchesMoved(x, y);
-                else if (e.Event.Action == MotionEventActions.Scroll)
+                else if (action == MotionEventActions.Scroll)
                     (this.Element as SwipeView).TouchesMoved(x, y);
-                else if (e.Event.Action == MotionEventActions.Cancel)
+                else if (action == MotionEventActions.Cancel)
                     (this.Element as SwipeView).TouchesEnded(x, y);
-                else if (e.Event.Action == MotionEventActions.Up)
+                else if (action == MotionEventActions.Up)
                     (this.Element as SwipeView).TouchesEnded(x, y);
             }));
         }

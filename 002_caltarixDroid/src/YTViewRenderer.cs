@@ -24,7 +24,7 @@ namespace caltarix.Droid
         }
 
         /// <summary>
-        /// Must run on the UI thread. Both callers post it there through RunOnUiThread.
+        /// Must run on the UI thread. Its callers post it there through RunOnUiThread.
         /// </summary>
         public void ShowError()
         {
@@ -72,6 +72,7 @@ namespace caltarix.Droid
                     catch
                     {
                         System.Console.WriteLine("Errore video home");
+                        ShowError();
                     }
                 });
 

@@ -145,6 +145,8 @@ namespace caltarix.Tests
             Assert.Equal((Color.Yellow, Color.Red), Phone.OnUi(() => (testo.TextColor, testo.BackgroundColor)));
             Do("tap Testo", "wait 1.1");
             Assert.Equal((Color.Red, Color.Yellow), Phone.OnUi(() => (testo.TextColor, testo.BackgroundColor)));
+            Do("tap Testo", "tap Testo", "tap Testo", "wait 1.1");
+            Assert.Equal((Color.Yellow, Color.Red), Phone.OnUi(() => (testo.TextColor, testo.BackgroundColor)));
             Do("rotate");
             WaitFor("MessaggioFullScreen");
             WaitFor("CIAO");

@@ -82,15 +82,24 @@ namespace caltarix.Tests
             Until(() => Count(list) == 50 && !overlay.IsVisible);
             for (int i = 0; i < 8; i++)
                 Do("scroll PlaylistView");
-            Until(() => Count(list) == 53);
+            Until(() => Count(list) == 54);
             Do("type SearchField Sfida");
             Until(() => Count(list) == 6);
             var found = Phone.OnUi(() => list.ItemsSource.Cast<Data.Item>().ToList());
             Assert.Equal(6, found.Count);
             Assert.All(found, v => Assert.Contains("Sfida", v.snippet.title + v.snippet.description));
+            // 53 of the 54 videos say "della": the next page of the search, not of all videos
+            Do("type SearchField della");
+            Until(() => Count(list) == 50);
+            for (int i = 0; i < 8; i++)
+                Do("scroll PlaylistView");
+            Until(() => Count(list) == 53);
+            Assert.All(Phone.OnUi(() => list.ItemsSource.Cast<Data.Item>().ToList()), v => Assert.Contains("della", v.snippet.title + v.snippet.description));
             Do("type SearchField");
             Until(() => Count(list) == 50);
             Assert.Equal("Vlog della settimana 1", Phone.OnUi(() => ((Data.Item)list.ItemsSource.Cast<object>().First()).snippet.title));
+            Do("type SearchField");
+            Until(() => Count(list) == 50);
         }
 
         [Fact]
@@ -106,6 +115,11 @@ namespace caltarix.Tests
             Do("tap " + link);
             Shown<AdvContentPage>();
             Assert.Equal(link, Gate());
+            var list = Playlist(Phone, GuardaPage.PLAYLIST_SFIDE);
+            Until(() => Count(list) > 0);
+            Do("tap Sfida dei bicchieri");
+            var web = Shown<PlaylistDetail>().FindByName<CustomWebView>("WebText");
+            Until(() => (Xamarin.Forms.Platform.Android.Platform.GetRenderer(web) as Xamarin.Forms.Platform.Android.WebViewRenderer)?.Control.Data?.Contains("max-width:340px") == true);
         }
 
         [Fact]

@@ -91,10 +91,12 @@ namespace caltarix.Tests
             Assert.Contains("Cosa facciamo oggi?", Do("tap Ruota"));
             Do("tap settings", "toggle FastSwitch", "toggle SoundSwitch", "tap Crea una ruota", "type Domanda Chi cucina?",
                 "tap Aggiungi una risposta", "type Nome Io", "tap <", "tap Aggiungi una risposta", "type Nome Tu", "tap <",
-                "tap Colori 2", "tap back", "tap Chi cucina?", "tap back", "tap Gira");
+                "tap Aggiungi una risposta", "type Nome Lui", "tap <", "tap ruota_delete", "tap Lui");
+            Assert.Equal("Lui", Shown<DomandaRuota>().FindByName<Entry>("Nome").Text);
+            Do("tap <", "tap Colori 2", "tap back", "tap Chi cucina?", "tap back", "tap Gira");
             var risultato = Shown<RuotaPage>().FindByName<StackLayout>("Risultato");
             Until(() => risultato.IsVisible, 5);
-            Assert.Contains(Named<Label>("RisultatoLabel").Text, new[] { "Io", "Tu" });
+            Assert.Contains(Named<Label>("RisultatoLabel").Text, new[] { "Tu", "Lui" });
             Restart();
             Assert.Contains("Chi cucina?", Do("tap Ruota"));
             Assert.Equal(2, RuoteApp.Ruote.Last().ColorId);
@@ -128,6 +130,8 @@ namespace caltarix.Tests
             Do("tap " + action.Text, "tap START");
             Until(() => action.Text == "NUOVA SFIDA", 16);
             Assert.Equal("9", Phone.OnUi(() => Application.Current.Properties["record_10"]));
+            Do("tap NUOVA SFIDA", "tap START", "tap Gear", "wait 4", "tap back");
+            Assert.Equal("NUOVA SFIDA", action.Text);
         }
     }
 }

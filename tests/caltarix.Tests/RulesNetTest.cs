@@ -25,6 +25,19 @@ namespace caltarix.Tests
         }
 
         [Fact]
+        public void HomeStopsLoadingWhenDriveCannotBeReached()
+        {
+            _ = Common.NetworkManager.Instance;     // its clients keep the replacement server for the run
+            var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            closed.Start();
+            Environment.SetEnvironmentVariable("CALTARIX_GOOGLEAPIS", "http://127.0.0.1:" + ((System.Net.IPEndPoint)closed.LocalEndpoint).Port);
+            closed.Stop();
+            Start(false);
+            Do("tap Entra", "wait 2");
+            Assert.DoesNotContain("(loading)", Phone.Screen());
+        }
+
+        [Fact]
         public void UploadAlertsForMissingPrivacyNicknameOrImageAndForARefusedUpload()
         {
             StartOn("tab_fan");

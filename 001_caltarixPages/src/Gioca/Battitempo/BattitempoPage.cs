@@ -57,7 +57,7 @@ namespace caltarix.Pages.Gioca.Battitempo
             set
             {
                 Xamarin.Forms.Application.Current.Properties["record_10"] = value;
-                Xamarin.Forms.Application.Current.SavePropertiesAsync().GetAwaiter().GetResult();
+                Xamarin.Forms.Application.Current.SavePropertiesAsync();
                 OnPropertyChanged(nameof(Record10));
             }
         }
@@ -73,7 +73,7 @@ namespace caltarix.Pages.Gioca.Battitempo
             set
             {
                 Xamarin.Forms.Application.Current.Properties["record_30"] = value;
-                Xamarin.Forms.Application.Current.SavePropertiesAsync().GetAwaiter().GetResult();
+                Xamarin.Forms.Application.Current.SavePropertiesAsync();
                 OnPropertyChanged(nameof(Record30));
             }
         }
@@ -89,7 +89,7 @@ namespace caltarix.Pages.Gioca.Battitempo
             set
             {
                 Xamarin.Forms.Application.Current.Properties["record_60"] = value;
-                Xamarin.Forms.Application.Current.SavePropertiesAsync().GetAwaiter().GetResult();
+                Xamarin.Forms.Application.Current.SavePropertiesAsync();
                 OnPropertyChanged(nameof(Record60));
             }
         }
@@ -198,6 +198,7 @@ namespace caltarix.Pages.Gioca.Battitempo
         {
             base.OnDisappearing();
             MessagingCenter.Unsubscribe<Object>(this, "TAP_DETECTED");
+            countdown_timer?.Stop();
             Status = RecordStatus.Started;
             UpdateStatus();
         }
@@ -554,9 +555,9 @@ namespace caltarix.Pages.Gioca.Battitempo
             {
                 timer.Stop();
                 Status = RecordStatus.Started;
-                SetRecord();
                 Device.BeginInvokeOnMainThread(() =>
                 {
+                    SetRecord();
                     UpdateStatus();
                     Seconds.InvalidateSurface();
                     BombaPlayer.Stop();

@@ -16,6 +16,7 @@ namespace caltarix.Pages.Gioca.Clessidra
     {
         Stopwatch stopwatch = new Stopwatch();
         bool TimerRun = true;
+        int TimerId = 0;
 
         string CurrentSound;
 
@@ -303,6 +304,7 @@ namespace caltarix.Pages.Gioca.Clessidra
         {
             DeviceDisplay.KeepScreenOn = false;
             TimerRun = false;
+            MessagingCenter.Unsubscribe<App>(this, "SLEEP");
             Stop();
             StopSound();
         }
@@ -323,6 +325,7 @@ namespace caltarix.Pages.Gioca.Clessidra
                 return;
             });
 
+            int timer = ++TimerId;
             Device.StartTimer(TimeSpan.FromMilliseconds(33.0), () =>
             {
                 if (stopwatch.IsRunning)
@@ -362,9 +365,9 @@ namespace caltarix.Pages.Gioca.Clessidra
                         stopwatch.Reset();
                     }
 
-                    return TimerRun;
+                    return TimerRun && timer == TimerId;
                 }
-                return TimerRun;
+                return TimerRun && timer == TimerId;
             });
         }
 

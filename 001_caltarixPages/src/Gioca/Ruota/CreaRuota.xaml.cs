@@ -33,6 +33,8 @@ namespace caltarix.Pages.Gioca.Ruota
 
                     RuoteApp.Save();
 
+                    FillDomande();
+
                     break;
                 }
                 i++;
@@ -103,7 +105,7 @@ namespace caltarix.Pages.Gioca.Ruota
                 {
                     item.Checked = false;
                 }
-                RuoteApp.Colori[0].Checked = true;
+                RuoteApp.Colori[RuoteApp.Ruote.Last().ColorId].Checked = true;
 
                 Colori.ItemsSource = RuoteApp.Colori;
 

@@ -154,6 +154,7 @@ namespace caltarix.Common
                 // The whole image is buffered in memory before the post. The byte array content is
                 // then sized from that buffer.
                 byte[] myStreamBytes = await bytesInProgress.ReadAsByteArrayAsync();
+                bytesInProgress.Dispose();
                 System.Net.Http.ByteArrayContent myByteArrayContent = new System.Net.Http.ByteArrayContent(myStreamBytes, 0, myStreamBytes.Count());
                 content.Add(myByteArrayContent, "file", System.IO.Path.GetFileName(file.Path));
 
