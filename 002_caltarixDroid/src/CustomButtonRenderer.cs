@@ -2,16 +2,16 @@ using caltarix.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(Xamarin.Forms.Button), typeof(caltarix.Droid.custom))]
+[assembly: ExportRenderer(typeof(Xamarin.Forms.Button), typeof(caltarix.Droid.CustomButtonRenderer))]
 
 namespace caltarix.Droid
 {
     /// <summary>
     /// Button renderer that strips the native padding.
     /// </summary>
-    class custom : ButtonRenderer
+    class CustomButtonRenderer : ButtonRenderer
     {
-        public custom(Android.Content.Context context) : base(context)
+        public CustomButtonRenderer(Android.Content.Context context) : base(context)
         {
             
         }
