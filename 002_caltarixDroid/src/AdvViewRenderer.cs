@@ -31,15 +31,15 @@ namespace caltarix.Droid
                     await DependencyService.Get<caltarix.Common.IDrive>().LoadDrive();
                     await DependencyService.Get<caltarix.Common.IDrive>().LoadAdv();
                     System.Console.Write("IMPOSTO ADV");
-                    var l = DependencyService.Get<caltarix.Common.IDrive>().GetAdvFiles();
+                    var files = DependencyService.Get<caltarix.Common.IDrive>().GetAdvFiles();
                     // Every file whose name equals AdvId is applied, so with duplicates the last
                     // one sets both Source and LinkUrl. No match leaves both untouched.
-                    foreach (caltarix.Common.GoogleFiles f in l)
+                    foreach (caltarix.Common.GoogleFiles file in files)
                     {
-                        if (f.name == view.AdvId)
+                        if (file.name == view.AdvId)
                         {
-                            e.NewElement.Source = (ImageSource)f.url;
-                            view.LinkUrl = f.description;
+                            e.NewElement.Source = file.url;
+                            view.LinkUrl = file.description;
                         }
                     }
 

@@ -27,7 +27,6 @@ namespace caltarix.Droid
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.WebView> e)
         {
             base.OnElementChanged(e);
-                var nativeWebView = Control;
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -36,19 +35,18 @@ namespace caltarix.Droid
             if ((e.PropertyName == "Source" || e.PropertyName == "Width") && !this.Loaded && ((CustomWebView)sender).Source != null && ((CustomWebView)sender).Width > 0)
             {
                 this.Loaded = true;
-                CustomWebView wbn = (CustomWebView)sender;
-                string htmlData = wbn.HtmlContent;
+                CustomWebView webView = (CustomWebView)sender;
 
                 // Converts HTML to spans, adds links for plain web addresses, emails and phone
                 // numbers, then converts back to HTML.
-                var spanna = new Android.Text.SpannableString(Android.Text.Html.FromHtml(wbn.HtmlContent));
-                Android.Text.Util.Linkify.AddLinks(spanna, Android.Text.Util.MatchOptions.All);
-                var htmlText1 = Android.Text.Html.ToHtml(spanna);
+                var spanned = new Android.Text.SpannableString(Android.Text.Html.FromHtml(webView.HtmlContent));
+                Android.Text.Util.Linkify.AddLinks(spanned, Android.Text.Util.MatchOptions.All);
+                var html = Android.Text.Html.ToHtml(spanned);
 
 // The element's width is written as a CSS max-width in px. Example: a width of 320 gives
 // max-width:320px. The break rules wrap long words and links instead of overflowing.
-htmlText1 = "<html><head><style>*{ overflow-wrap: break-word;word-wrap: break-word;-ms-word-break: break-all;word-break: break-all;word-break: break-word;max-width:" + ((CustomWebView)sender).Width.ToString(System.Globalization.CultureInfo.InvariantCulture) + "px;max-height:100000000px;padding:0;margin:0;}</style></head><body>" + htmlText1 + "</body></html>";
-                Control.LoadData(htmlText1, "text/html", "utf-8");
+html = "<html><head><style>*{ overflow-wrap: break-word;word-wrap: break-word;-ms-word-break: break-all;word-break: break-all;word-break: break-word;max-width:" + webView.Width.ToString(System.Globalization.CultureInfo.InvariantCulture) + "px;max-height:100000000px;padding:0;margin:0;}</style></head><body>" + html + "</body></html>";
+                Control.LoadData(html, "text/html", "utf-8");
                 Control.Settings.JavaScriptEnabled = true;
                 Control.Settings.DomStorageEnabled = true;
 

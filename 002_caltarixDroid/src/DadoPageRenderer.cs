@@ -45,14 +45,14 @@ namespace caltarix.Droid
             base.OnElementChanged(e);
             if (e.OldElement != null)
             {
-                e.OldElement.Appearing -= OnConfigurationChanged;
-                e.OldElement.Disappearing -= OnElementSelected;
+                e.OldElement.Appearing -= OnPageAppearing;
+                e.OldElement.Disappearing -= OnPageDisappearing;
             }
             if (e.NewElement != null)
             {
                 FormPage = e.NewElement as IShake;
-                e.NewElement.Appearing += OnConfigurationChanged;
-                e.NewElement.Disappearing += OnElementSelected;
+                e.NewElement.Appearing += OnPageAppearing;
+                e.NewElement.Disappearing += OnPageDisappearing;
             }
         }
 
@@ -122,10 +122,10 @@ namespace caltarix.Droid
         }
 
         /// <summary>
-        /// Registers at Game rate and allows landscape and portrait. OnElementSelected reverses
+        /// Registers at Game rate and allows landscape and portrait. OnPageDisappearing reverses
         /// both.
         /// </summary>
-        private void OnConfigurationChanged(object sender, EventArgs e)
+        private void OnPageAppearing(object sender, EventArgs e)
         {
             Android.Hardware.SensorManager sm = Context.GetSystemService(Android.Content.Context.SensorService) as Android.Hardware.SensorManager;
             var sensor = sm.GetDefaultSensor(Android.Hardware.SensorType.Accelerometer);
@@ -136,10 +136,9 @@ namespace caltarix.Droid
         /// <summary>
         /// Removes this listener from every sensor and sends "preventLandScape".
         /// </summary>
-        private void OnElementSelected(object sender, EventArgs e)
+        private void OnPageDisappearing(object sender, EventArgs e)
         {
             Android.Hardware.SensorManager sm = Context.GetSystemService(Android.Content.Context.SensorService) as Android.Hardware.SensorManager;
-            var sensor = sm.GetDefaultSensor(Android.Hardware.SensorType.Accelerometer);
             sm.UnregisterListener(this);
             MessagingCenter.Send<DadoPageRenderer>(this, "preventLandScape");
         }

@@ -29,7 +29,7 @@ namespace caltarix.Droid
             if (e.NewElement != null)
             {
                 TextView nativeTV = Control;
-                SizeLabel newPLView = (SizeLabel)e.NewElement;
+                SizeLabel sizeLabel = (SizeLabel)e.NewElement;
                 // Uses raw pixels, not sp. The size is therefore not scaled by density or by the
                 // user's font scale.
                 nativeTV.SetTextSize(Android.Util.ComplexUnitType.Px, (float)Element.FontSize);
@@ -52,9 +52,9 @@ namespace caltarix.Droid
                 
 
 // FontFile must name a file under Assets. CreateFromAsset throws if it is missing.
-nativeTV.SetTypeface(Typeface.CreateFromAsset(Context.Assets, newPLView.FontFile), TypefaceStyle.Normal);
+nativeTV.SetTypeface(Typeface.CreateFromAsset(Context.Assets, sizeLabel.FontFile), TypefaceStyle.Normal);
                 nativeTV.SetTextColor(Element.TextColor.ToAndroid());
-                nativeTV.SetBackgroundColor(newPLView.BackgroundColor.ToAndroid());
+                nativeTV.SetBackgroundColor(sizeLabel.BackgroundColor.ToAndroid());
                 nativeTV.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
                 if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
                 {

@@ -39,16 +39,16 @@ namespace caltarix.Droid
         {
             // Maps native pixels to element units. Example: x = 540 px on a 1080 px view whose
             // element is 360 wide gives 180.
-            var x = (e.Event.GetX() * ((VisualElement)this.Element).Width) / (double)this.Width;
-            var y = (e.Event.GetY() * ((VisualElement)this.Element).Height) / (double)this.Height;
+            var x = (e.Event.GetX() * this.Element.Width) / this.Width;
+            var y = (e.Event.GetY() * this.Element.Height) / this.Height;
             // Only y is clamped. A drag above the view reports y = 0.
             if (y < 0)
                 y = 0;
-            if (y > ((VisualElement)this.Element).Height)
-                y = ((VisualElement)this.Element).Height;
+            if (y > this.Element.Height)
+                y = this.Element.Height;
             // The event is recycled once this handler returns, so its action is read now.
             var action = e.Event.Action;
-            Device.BeginInvokeOnMainThread((System.Action)(() =>
+            Device.BeginInvokeOnMainThread(() =>
             {
                 // Scroll counts as a move and Cancel as an end. Any other action is ignored.
                 if (action == MotionEventActions.Down)
@@ -61,7 +61,7 @@ namespace caltarix.Droid
                     (this.Element as SwipeView).TouchesEnded(x, y);
                 else if (action == MotionEventActions.Up)
                     (this.Element as SwipeView).TouchesEnded(x, y);
-            }));
+            });
         }
 
         private void HandleGenericMotion(object sender, Android.Views.View.GenericMotionEventArgs e)

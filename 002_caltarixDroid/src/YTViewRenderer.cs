@@ -53,13 +53,13 @@ namespace caltarix.Droid
                     {
                         MainActivity activity = (Context as MainActivity);
                         var transaction = activity.FragmentManager.BeginTransaction();
-                        var FragmentTag = ((Android.App.Activity)activity).FragmentManager.FindFragmentByTag("youtubefragment");
+                        var oldFragment = activity.FragmentManager.FindFragmentByTag("youtubefragment");
 
                         // Removing the old tagged fragment in the same transaction that adds the
                         // new one keeps a single player fragment under "youtubefragment".
-                        if (FragmentTag != null)
+                        if (oldFragment != null)
                         {
-                            transaction.Remove(FragmentTag);
+                            transaction.Remove(oldFragment);
                         }
 
                         VideoView = YouTubePlayerFragment.NewInstance();
@@ -270,12 +270,12 @@ namespace caltarix.Droid
             try
             {
                 MainActivity activity = (Context as MainActivity);
-                var transaction = (activity as Android.App.Activity).FragmentManager.BeginTransaction();
-                var fragemnt = (activity as Android.App.Activity).FragmentManager.FindFragmentByTag("youtubefragment");
+                var transaction = activity.FragmentManager.BeginTransaction();
+                var oldFragment = activity.FragmentManager.FindFragmentByTag("youtubefragment");
 
-                if (fragemnt != null)
+                if (oldFragment != null)
                 {
-                    transaction.Remove(fragemnt);
+                    transaction.Remove(oldFragment);
                 }
 
                 VideoView = YouTubePlayerFragment.NewInstance();
