@@ -156,11 +156,10 @@ namespace caltarix
                 var t = mn.CurrentPage as TabbedPage;
                 if (t != null)
                 {
-                    var tabIndex = t.CurrentPage as NavigationPage;
-                    if (tabIndex != null)
+                    var tab = t.CurrentPage as NavigationPage;
+                    if (tab != null)
                     {
-                        NavigationPage nav = tabIndex;
-                        nav.Navigation.PopAsync();
+                        tab.Navigation.PopAsync();
                     }  
                 }
             }

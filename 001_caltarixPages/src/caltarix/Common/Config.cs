@@ -106,15 +106,15 @@ namespace caltarix.Common
         {
             if (Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
             {
-                var loginFC = new System.Net.Http.MultipartFormDataContent();
+                var loginForm = new System.Net.Http.MultipartFormDataContent();
 
-                loginFC.Add(new System.Net.Http.StringContent(NetworkManager.WP_USR, System.Text.Encoding.UTF8, "multipart/form-data"), "username");
-                loginFC.Add(new System.Net.Http.StringContent(NetworkManager.WP_PWD, System.Text.Encoding.UTF8, "multipart/form-data"), "password");
+                loginForm.Add(new System.Net.Http.StringContent(NetworkManager.WP_USR, System.Text.Encoding.UTF8, "multipart/form-data"), "username");
+                loginForm.Add(new System.Net.Http.StringContent(NetworkManager.WP_PWD, System.Text.Encoding.UTF8, "multipart/form-data"), "password");
 
                 try
                 {
                     // The path starts with "/", so it resolves against the root of HOST_WP.
-                    var response = await this.WPClient.PostAsync(NetworkManager.WP_TOKEN, loginFC);
+                    var response = await this.WPClient.PostAsync(NetworkManager.WP_TOKEN, loginForm);
 
                     if (response.IsSuccessStatusCode)
                     {
@@ -150,13 +150,13 @@ namespace caltarix.Common
                 // The form field names "autore" and "file" are what the upload endpoint reads.
                 content.Add(new System.Net.Http.StringContent(name, System.Text.Encoding.UTF8, "multipart/form-data"), "autore");
 
-                var bytesInProgress = new System.Net.Http.StreamContent(file.GetStream());
+                var streamContent = new System.Net.Http.StreamContent(file.GetStream());
                 // The whole image is buffered in memory before the post. The byte array content is
                 // then sized from that buffer.
-                byte[] myStreamBytes = await bytesInProgress.ReadAsByteArrayAsync();
-                bytesInProgress.Dispose();
-                System.Net.Http.ByteArrayContent myByteArrayContent = new System.Net.Http.ByteArrayContent(myStreamBytes, 0, myStreamBytes.Count());
-                content.Add(myByteArrayContent, "file", System.IO.Path.GetFileName(file.Path));
+                byte[] imageBytes = await streamContent.ReadAsByteArrayAsync();
+                streamContent.Dispose();
+                System.Net.Http.ByteArrayContent imageContent = new System.Net.Http.ByteArrayContent(imageBytes, 0, imageBytes.Count());
+                content.Add(imageContent, "file", System.IO.Path.GetFileName(file.Path));
 
                 try
                 {
@@ -230,15 +230,15 @@ namespace caltarix.Common
         /// Every non-success path returns a new Playlist with error assigned, never null. Pass null
         /// as the page token for the first page of up to 50 items.
         /// </summary>
-        async public System.Threading.Tasks.Task<caltarix.Data.Playlist> PlaylistVideos(string PlaylistId, string NexPageToken)
+        async public System.Threading.Tasks.Task<caltarix.Data.Playlist> PlaylistVideos(string PlaylistId, string NextPageToken)
         {
             if (Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
             {
                 string QUERY = String.Format(NetworkManager.YOUTUBE_PLAYLIST, PlaylistId, NetworkManager.YOUTUBE_API_KEY);
                 // The service only accepts the token it returned with the previous page, so it is
                 // appended verbatim.
-                if (NexPageToken != null)
-                    QUERY += "&pageToken=" + NexPageToken;
+                if (NextPageToken != null)
+                    QUERY += "&pageToken=" + NextPageToken;
 
                 System.Net.Http.HttpResponseMessage response;
 
@@ -273,13 +273,13 @@ namespace caltarix.Common
         /// <summary>
         /// Lists the main channel's videos, newest first, 50 per page.
         /// </summary>
-        async public System.Threading.Tasks.Task<caltarix.Data.Playlist> AllVideos(string PlaylistId, string NexPageToken)
+        async public System.Threading.Tasks.Task<caltarix.Data.Playlist> AllVideos(string PlaylistId, string NextPageToken)
         {
             if (Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
             {
                 string QUERY = String.Format(NetworkManager.YOUTUBE_ALL, NetworkManager.YOUTUBE_API_KEY, NetworkManager.YOUTUBE_MAIN_CHANNEL);
-                if (NexPageToken != null)
-                    QUERY += "&pageToken=" + NexPageToken;
+                if (NextPageToken != null)
+                    QUERY += "&pageToken=" + NextPageToken;
 
                 System.Net.Http.HttpResponseMessage response;
 
@@ -311,15 +311,15 @@ namespace caltarix.Common
                 return new caltarix.Data.Playlist() { error = "" };
             }
         }
-        async public System.Threading.Tasks.Task<caltarix.Data.Playlist> Search(string Query, string NexPageToken)
+        async public System.Threading.Tasks.Task<caltarix.Data.Playlist> Search(string Query, string NextPageToken)
         {
             if (Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
             {
                 // The query is percent-escaped so spaces and "&" cannot break the URL; "a b&c"
                 // becomes "a%20b%26c". A null query is sent as an empty one.
                 string QUERY = String.Format(NetworkManager.YOUTUBE_SEARCH, Uri.EscapeDataString(Query ?? ""), NetworkManager.YOUTUBE_API_KEY, NetworkManager.YOUTUBE_MAIN_CHANNEL);
-                if (NexPageToken != null)
-                    QUERY += "&pageToken=" + NexPageToken;
+                if (NextPageToken != null)
+                    QUERY += "&pageToken=" + NextPageToken;
 
                 System.Net.Http.HttpResponseMessage response;
 
