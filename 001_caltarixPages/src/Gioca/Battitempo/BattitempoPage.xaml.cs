@@ -149,7 +149,7 @@ namespace caltarix.Pages.Gioca.Battitempo
             UpdateStatus();
         }
 
-        public async Task<PermissionStatus> CheckAndRequestLocationPermission()
+        public async Task<PermissionStatus> CheckAndRequestMicrophonePermission()
         {
             var status = await Permissions.CheckStatusAsync<Permissions.Microphone>();
 
@@ -389,9 +389,9 @@ namespace caltarix.Pages.Gioca.Battitempo
 
         public SKTypeface GetTypeface()
         {
-            var typeface = typeof(App).GetTypeInfo().Assembly.GetManifestResourceStream("caltarix.Font.Nunito_Black.ttf");
-            if (typeface != null)
-                return SKTypeface.FromStream(typeface);
+            var fontStream = typeof(App).GetTypeInfo().Assembly.GetManifestResourceStream("caltarix.Font.Nunito_Black.ttf");
+            if (fontStream != null)
+                return SKTypeface.FromStream(fontStream);
             return null;
         }
 
@@ -429,7 +429,7 @@ namespace caltarix.Pages.Gioca.Battitempo
 
         async void Action_Clicked(object sender, EventArgs e)
         {
-            var status = await CheckAndRequestLocationPermission();
+            var status = await CheckAndRequestMicrophonePermission();
 
             if (status != PermissionStatus.Granted)
                 return;

@@ -95,7 +95,7 @@ namespace caltarix.Pages.Gioca.Clessidra
 
             if (!Application.Current.Properties.ContainsKey("clessidra_color"))
             {
-                Application.Current.Properties["clessidra_color"] = 10;
+                Application.Current.Properties["clessidra_color"] = ClessidraApp.DEFAULT_ID;
             }
 
             Application.Current.SavePropertiesAsync();
@@ -325,7 +325,7 @@ namespace caltarix.Pages.Gioca.Clessidra
                 return;
             });
 
-            int timer = ++TimerId;
+            int timerId = ++TimerId;
             Device.StartTimer(TimeSpan.FromMilliseconds(33.0), () =>
             {
                 if (stopwatch.IsRunning)
@@ -365,9 +365,9 @@ namespace caltarix.Pages.Gioca.Clessidra
                         stopwatch.Reset();
                     }
 
-                    return TimerRun && timer == TimerId;
+                    return TimerRun && timerId == TimerId;
                 }
-                return TimerRun && timer == TimerId;
+                return TimerRun && timerId == TimerId;
             });
         }
 
@@ -379,7 +379,7 @@ namespace caltarix.Pages.Gioca.Clessidra
 
             FillPath.Close();
 
-            SKPaint paintoutline = new SKPaint
+            SKPaint paintfill = new SKPaint
             {
                 Style = SKPaintStyle.Fill,
                 Color = Xamarin.Forms.Color.FromHex("4046E6FF").ToSKColor(),
@@ -388,7 +388,7 @@ namespace caltarix.Pages.Gioca.Clessidra
                 StrokeJoin = SKStrokeJoin.Round
             };
 
-            SKPaint paintfill = new SKPaint
+            SKPaint paintoutline = new SKPaint
             {
                 Style = SKPaintStyle.Stroke,
                 Color = Xamarin.Forms.Color.FromHex("285D9A").ToSKColor(),
@@ -404,8 +404,8 @@ namespace caltarix.Pages.Gioca.Clessidra
             canvas.Scale(info.Width / (fillBounds.Width + paintoutline.StrokeWidth), info.Height / (fillBounds.Height + paintoutline.StrokeWidth));
             canvas.Translate(-fillBounds.MidX, -fillBounds.MidY);
 
-            canvas.DrawPath(FillPath, paintoutline);
             canvas.DrawPath(FillPath, paintfill);
+            canvas.DrawPath(FillPath, paintoutline);
         }
 
         void OnCanvasViewPaintSurfaceFg(object sender, SKPaintSurfaceEventArgs args)
@@ -475,27 +475,27 @@ namespace caltarix.Pages.Gioca.Clessidra
             SKPath lighttrace = new SKPath();
             lighttrace.MoveTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Left + margin),
-                    (float)(FillPath.Bounds.Top + margin))
+                    (FillPath.Bounds.Left + margin),
+                    (FillPath.Bounds.Top + margin))
                 );
             lighttrace.LineTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Right - margin),
-                    (float)(FillPath.Bounds.Top + margin))
+                    (FillPath.Bounds.Right - margin),
+                    (FillPath.Bounds.Top + margin))
                 );
             lighttrace.LineTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Right - margin),
+                    (FillPath.Bounds.Right - margin),
                     FillPath.Bounds.Top + (FillPath.Bounds.Height / 4))
                 );
             lighttrace.LineTo(
                 new SKPoint(
                     (FillPath.Bounds.Left + (FillPath.Bounds.Width / 2)),
-                    (float)(FillPath.Bounds.Top + (FillPath.Bounds.Height / 2) - margin))
+                    (FillPath.Bounds.Top + (FillPath.Bounds.Height / 2) - margin))
                 );
             lighttrace.LineTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Left + margin),
+                    (FillPath.Bounds.Left + margin),
                     FillPath.Bounds.Top + (FillPath.Bounds.Height / 4))
                 );
             lighttrace.Close();
@@ -513,22 +513,22 @@ namespace caltarix.Pages.Gioca.Clessidra
             darktrace.MoveTo(
                 new SKPoint(
                     (FillPath.Bounds.Left + (FillPath.Bounds.Width / 2)),
-                    (float)(FillPath.Bounds.Top + (margin)))
+                    (FillPath.Bounds.Top + (margin)))
                 );
             darktrace.LineTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Right - margin),
-                    (float)(FillPath.Bounds.Top + margin))
+                    (FillPath.Bounds.Right - margin),
+                    (FillPath.Bounds.Top + margin))
                 );
             darktrace.LineTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Right - margin),
+                    (FillPath.Bounds.Right - margin),
                     FillPath.Bounds.Top + (FillPath.Bounds.Height / 4))
                 );
             darktrace.LineTo(
                 new SKPoint(
                     (FillPath.Bounds.Left + (FillPath.Bounds.Width / 2)),
-                    (float)(FillPath.Bounds.Top + (FillPath.Bounds.Height / 2) - margin))
+                    (FillPath.Bounds.Top + (FillPath.Bounds.Height / 2) - margin))
                 );
             darktrace.Close();
 
@@ -576,7 +576,7 @@ namespace caltarix.Pages.Gioca.Clessidra
                 BlendMode = SKBlendMode.DstOut
             };
 
-            SKPaint sandjoginpaint = new SKPaint
+            SKPaint sandgrainpaint = new SKPaint
             {
                 Style = SKPaintStyle.Fill,
                 Color = Xamarin.Forms.Color.FromHex(DarkColor).ToSKColor(),
@@ -599,8 +599,8 @@ namespace caltarix.Pages.Gioca.Clessidra
 
             foreach (Xamarin.Forms.Point point in SandPointsTop)
             {
-                sandjoginpaint.Color = Xamarin.Forms.Color.FromHex(GrainColor).ToSKColor();
-                canvas.DrawCircle(point.ToSKPoint(), ((float)margin / 6), sandjoginpaint);
+                sandgrainpaint.Color = Xamarin.Forms.Color.FromHex(GrainColor).ToSKColor();
+                canvas.DrawCircle(point.ToSKPoint(), (margin / 6), sandgrainpaint);
             }
 
             //STRUTTURA PARTE SUPERIORE CLESSIDRA
@@ -627,17 +627,17 @@ namespace caltarix.Pages.Gioca.Clessidra
             SKPath lighttrace = new SKPath();
             lighttrace.MoveTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Left + margin),
+                    (FillPath.Bounds.Left + margin),
                     (float)(FillPath.Bounds.Top + FillPath.Bounds.Height + height))
                 );
             lighttrace.LineTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Right - margin),
+                    (FillPath.Bounds.Right - margin),
                     (float)(FillPath.Bounds.Top + FillPath.Bounds.Height + height))
                 );
             lighttrace.LineTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Right - margin),
+                    (FillPath.Bounds.Right - margin),
                     (float)(FillPath.Bounds.Top + FillPath.Bounds.Height - (FillPath.Bounds.Height / 4) + height))
                 );
             lighttrace.LineTo(
@@ -647,7 +647,7 @@ namespace caltarix.Pages.Gioca.Clessidra
                 );
             lighttrace.LineTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Left + margin),
+                    (FillPath.Bounds.Left + margin),
                     (float)(FillPath.Bounds.Top + FillPath.Bounds.Height - (FillPath.Bounds.Height / 4) + height))
                 );
             lighttrace.Close();
@@ -664,17 +664,17 @@ namespace caltarix.Pages.Gioca.Clessidra
             SKPath darktrace = new SKPath();
             darktrace.MoveTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Left + (FillPath.Bounds.Width / 2)),
+                    (FillPath.Bounds.Left + (FillPath.Bounds.Width / 2)),
                     (float)(FillPath.Bounds.Top + FillPath.Bounds.Height + height))
                 );
             darktrace.LineTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Right - margin),
+                    (FillPath.Bounds.Right - margin),
                     (float)(FillPath.Bounds.Top + FillPath.Bounds.Height + height))
                 );
             darktrace.LineTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Right - margin),
+                    (FillPath.Bounds.Right - margin),
                     (float)(FillPath.Bounds.Top + FillPath.Bounds.Height - (FillPath.Bounds.Height / 4) + height))
                 );
             darktrace.LineTo(
@@ -687,23 +687,23 @@ namespace caltarix.Pages.Gioca.Clessidra
             SKPath bottomhourglass = new SKPath();
             bottomhourglass.MoveTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Left + margin),
-                    (float)(FillPath.Bounds.Top + FillPath.Bounds.Height - (margin)))
+                    (FillPath.Bounds.Left + margin),
+                    (FillPath.Bounds.Top + FillPath.Bounds.Height - (margin)))
                 );
             bottomhourglass.LineTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Right - margin),
-                    (float)(FillPath.Bounds.Top + FillPath.Bounds.Height - (margin)))
+                    (FillPath.Bounds.Right - margin),
+                    (FillPath.Bounds.Top + FillPath.Bounds.Height - (margin)))
                 );
             bottomhourglass.LineTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Right - margin),
-                    (float)(FillPath.Bounds.Top + (FillPath.Bounds.Height * 2)))
+                    (FillPath.Bounds.Right - margin),
+                    (FillPath.Bounds.Top + (FillPath.Bounds.Height * 2)))
                 );
             bottomhourglass.LineTo(
                 new SKPoint(
-                    (float)(FillPath.Bounds.Left + margin),
-                    (float)(FillPath.Bounds.Top + (FillPath.Bounds.Height * 2)))
+                    (FillPath.Bounds.Left + margin),
+                    (FillPath.Bounds.Top + (FillPath.Bounds.Height * 2)))
                 );
             bottomhourglass.Close();
 
@@ -717,7 +717,7 @@ namespace caltarix.Pages.Gioca.Clessidra
                 BlendMode = SKBlendMode.DstOut
             };
 
-            SKPaint sandjoginpaint = new SKPaint
+            SKPaint sandgrainpaint = new SKPaint
             {
                 Style = SKPaintStyle.Fill,
                 Color = Xamarin.Forms.Color.FromHex(LightColor).ToSKColor(),
@@ -731,20 +731,20 @@ namespace caltarix.Pages.Gioca.Clessidra
             sandfall.MoveTo(
                 new SKPoint(
                     (FillPath.Bounds.Left + (FillPath.Bounds.Width / 2)),
-                    (FillPath.Bounds.Top + SandStartPhase + ((float)margin * 2)))
+                    (FillPath.Bounds.Top + SandStartPhase + (margin * 2)))
                 );
             sandfall.LineTo(
                 new SKPoint(
                     (FillPath.Bounds.Left + (FillPath.Bounds.Width / 2)),
-                    (FillPath.Bounds.Top + (FillPath.Bounds.Height / 2) + SandStartPhase + ((float)margin * 2)))
+                    (FillPath.Bounds.Top + (FillPath.Bounds.Height / 2) + SandStartPhase + (margin * 2)))
                 );
 
-            float[] intervals = new float[] { 0, (float)margin };
+            float[] intervals = new float[] { 0, margin };
             SKPaint sandfill = new SKPaint
             {
                 Style = SKPaintStyle.Stroke,
                 Color = Xamarin.Forms.Color.FromHex(DarkColor).ToSKColor(),
-                StrokeWidth = (float)margin / 3,
+                StrokeWidth = margin / 3,
                 StrokeCap = SKStrokeCap.Round,
                 StrokeJoin = SKStrokeJoin.Round,
                 PathEffect = SKPathEffect.CreateDash(intervals, phase),
@@ -769,8 +769,8 @@ namespace caltarix.Pages.Gioca.Clessidra
 
             foreach (Xamarin.Forms.Point point in SandPointsBottom)
             {
-                sandjoginpaint.Color = Xamarin.Forms.Color.FromHex(GrainColor).ToSKColor();
-                canvas.DrawCircle(point.ToSKPoint(), ((float)margin / 6), sandjoginpaint);
+                sandgrainpaint.Color = Xamarin.Forms.Color.FromHex(GrainColor).ToSKColor();
+                canvas.DrawCircle(point.ToSKPoint(), (margin / 6), sandgrainpaint);
             }
 
             //STRUTTURA PARTE INFERIORE CLESSIDRA

@@ -217,7 +217,7 @@ namespace caltarix.Pages.Gioca.Clessidra
             if (sec < 5)
             {
                 sec = 5;
-                Delegate.SetDuration((int)sec);
+                Delegate.SetDuration(sec);
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     lbSecondi.Text = sec.ToString();
@@ -229,7 +229,7 @@ namespace caltarix.Pages.Gioca.Clessidra
             }
             else
             {
-                Delegate.SetDuration((int)sec);
+                Delegate.SetDuration(sec);
             }
 
         }

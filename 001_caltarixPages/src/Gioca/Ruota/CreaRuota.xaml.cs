@@ -20,12 +20,12 @@ namespace caltarix.Pages.Gioca.Ruota
         public ICommand TapCommandColor { get; private set; }
         void OnTapped(object s)
         {
-            string domanda = s as string;
+            string indice = s as string;
 
             int i = 0;
             foreach (StackLayout voce in Domande.Children)
             {
-                if (voce.StyleId == domanda)
+                if (voce.StyleId == indice)
                 {
                     Domande.Children.Remove(voce);
 

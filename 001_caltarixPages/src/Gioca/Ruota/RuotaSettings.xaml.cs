@@ -63,7 +63,7 @@ namespace caltarix.Pages.Gioca.Ruota
         {
             if (RuoteList.SelectedItem != null)
             {
-                Application.Current.Properties["selected"] = (int)e.SelectedItemIndex;
+                Application.Current.Properties["selected"] = e.SelectedItemIndex;
 
                 fillRuote();
                 Delegate.SelectRuota(e.SelectedItemIndex);

@@ -7,7 +7,7 @@ namespace caltarix.Data
     /// </summary>
     public static class ClessidraApp
     {
-        private const int DEFAULT_ID = 10;
+        public const int DEFAULT_ID = 10;
 
         public static List<ClessidraColore> Colori { get; } = new List<ClessidraColore>
         {
