@@ -58,11 +58,11 @@ namespace caltarix.Pages
             Stop = false;
             Running = true;
             CurrentDirection = Direction;
-            Xamarin.Forms.Device.StartTimer(new TimeSpan(0, 0, 0, 2), ShouldRun);
+            Xamarin.Forms.Device.StartTimer(new TimeSpan(0, 0, 0, 2), FermaGiro);
             await RotateElement(Ruota);
         }
 
-        bool ShouldRun()
+        bool FermaGiro()
         {
             Stop = true;
             return false;

@@ -28,13 +28,13 @@ namespace caltarix.Pages
             this.Delegate = Delegate;
             Surface.WidthRequest = W;
             Surface.HeightRequest = H;
-            int S = 0;
-            byte[] Eye = Id.ToByteArray();
-            foreach (int key in Eye)
+            int Seme = 0;
+            byte[] IdBytes = Id.ToByteArray();
+            foreach (int b in IdBytes)
             {
-                S += key;
+                Seme += b;
             }
-            Rand = new Random(S);
+            Rand = new Random(Seme);
         }
 
         public void Invalidate()
@@ -93,8 +93,8 @@ namespace caltarix.Pages
 
             int W = Info.Width / 2;
             int H = Info.Height / 2;
-            int Offset = W / 2;
-            int Offset2 = H / 2;
+            int OffsetX = W / 2;
+            int OffsetY = H / 2;
             DotRadius = W / 20;
             
             if (Number > 0)
@@ -106,7 +106,7 @@ namespace caltarix.Pages
                     StrokeWidth = W / 15
                 };
                 Canvas.DrawRoundRect(
-                    new SKRect(Offset, Offset2, Info.Width - Offset, Info.Height - Offset2),
+                    new SKRect(OffsetX, OffsetY, Info.Width - OffsetX, Info.Height - OffsetY),
                     W / 10,
                     H / 10,
                     BackGround);
@@ -122,47 +122,47 @@ namespace caltarix.Pages
 
             if (Number == 1)
             {
-                Canvas.DrawCircle(Offset + W / 2, Offset2 + H / 2, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 2, OffsetY + H / 2, DotRadius, dotPaint);
             }
 
             if (Number == 2)
             {
-                Canvas.DrawCircle(Offset + W / 4, Offset2 + H / 4, DotRadius, dotPaint);
-                Canvas.DrawCircle(Offset + W / 4 * 3, Offset2 + H / 4 * 3, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4, OffsetY + H / 4, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4 * 3, OffsetY + H / 4 * 3, DotRadius, dotPaint);
             }
 
             if (Number == 3)
             {
-                Canvas.DrawCircle(Offset + W / 4, Offset2 + H / 4, DotRadius, dotPaint);
-                Canvas.DrawCircle(Offset + W / 4 * 2, Offset2 + H / 4 * 2, DotRadius, dotPaint);
-                Canvas.DrawCircle(Offset + W / 4 * 3, Offset2 + H / 4 * 3, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4, OffsetY + H / 4, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4 * 2, OffsetY + H / 4 * 2, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4 * 3, OffsetY + H / 4 * 3, DotRadius, dotPaint);
             }
 
             if (Number == 4)
             {
-                Canvas.DrawCircle(Offset + W / 4, Offset2 + H / 4, DotRadius, dotPaint);
-                Canvas.DrawCircle(Offset + W / 4 * 3, Offset2 + H / 4, DotRadius, dotPaint);
-                Canvas.DrawCircle(Offset + W / 4 * 3, Offset2 + H / 4 * 3, DotRadius, dotPaint);
-                Canvas.DrawCircle(Offset + W / 4, Offset2 + H / 4 * 3, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4, OffsetY + H / 4, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4 * 3, OffsetY + H / 4, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4 * 3, OffsetY + H / 4 * 3, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4, OffsetY + H / 4 * 3, DotRadius, dotPaint);
             }
 
             if (Number == 5)
             {
-                Canvas.DrawCircle(Offset + W / 4, Offset2 + H / 4, DotRadius, dotPaint);
-                Canvas.DrawCircle(Offset + W / 4 * 3, Offset2 + H / 4, DotRadius, dotPaint);
-                Canvas.DrawCircle(Offset + W / 4 * 2, Offset2 + H / 4 * 2, DotRadius, dotPaint);
-                Canvas.DrawCircle(Offset + W / 4 * 3, Offset2 + H / 4 * 3, DotRadius, dotPaint);
-                Canvas.DrawCircle(Offset + W / 4, Offset2 + H / 4 * 3, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4, OffsetY + H / 4, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4 * 3, OffsetY + H / 4, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4 * 2, OffsetY + H / 4 * 2, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4 * 3, OffsetY + H / 4 * 3, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4, OffsetY + H / 4 * 3, DotRadius, dotPaint);
             }
 
             if (Number == 6)
             {
-                Canvas.DrawCircle(Offset + W / 4, Offset2 + H / 4, DotRadius, dotPaint);
-                Canvas.DrawCircle(Offset + W / 4, Offset2 + H / 4 * 2, DotRadius, dotPaint);
-                Canvas.DrawCircle(Offset + W / 4, Offset2 + H / 4 * 3, DotRadius, dotPaint);
-                Canvas.DrawCircle(Offset + W / 4 * 3, Offset2 + H / 4, DotRadius, dotPaint);
-                Canvas.DrawCircle(Offset + W / 4 * 3, Offset2 + H / 4 * 2, DotRadius, dotPaint);
-                Canvas.DrawCircle(Offset + W / 4 * 3, Offset2 + H / 4 * 3, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4, OffsetY + H / 4, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4, OffsetY + H / 4 * 2, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4, OffsetY + H / 4 * 3, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4 * 3, OffsetY + H / 4, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4 * 3, OffsetY + H / 4 * 2, DotRadius, dotPaint);
+                Canvas.DrawCircle(OffsetX + W / 4 * 3, OffsetY + H / 4 * 3, DotRadius, dotPaint);
             }
 
             dotPaint.Dispose();

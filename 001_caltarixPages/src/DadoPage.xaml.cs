@@ -29,7 +29,7 @@ namespace caltarix.Pages
             }
             else
             {
-                ColoreDadi = new Color(0, 0, 0, 1);
+                ColoreDadi = Color.Black;
             }
             String ColoreSfondo = DependencyService.Get<ISaveAndLoad>().LoadText(FileHelper.SFONDO_DADI);
             if (ColoreSfondo != "")
@@ -38,7 +38,7 @@ namespace caltarix.Pages
             }
             else
             {
-                ColoreDadiSfondo = new Color(1, 1, 1, 1);
+                ColoreDadiSfondo = Color.White;
             }
 
             TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer();
@@ -157,7 +157,7 @@ namespace caltarix.Pages
             Device.BeginInvokeOnMainThread(() =>
             {
                 Result.Text = res;
-                Result.TextFitToContainer((int)TestoContainer.Width, (int)TestoContainer.Height, 1);
+                Result.TextFitToContainer((int)TestoContainer.Width, (int)TestoContainer.Height, Orientation.Landscape);
                 Result.IsVisible = true;
             });
         }

@@ -10,7 +10,7 @@ namespace caltarix.Pages
     {
         IDadi Delegate;
         Dictionary<string, Color> nameToColor;
-        public DadoSettings(IDadi Delegate, Color C, Color B, int N)
+        public DadoSettings(IDadi Delegate, Color coloreDadi, Color coloreSfondo, int numeroDadi)
         {
             InitializeComponent();
             this.Delegate = Delegate;
@@ -39,15 +39,15 @@ namespace caltarix.Pages
             {
                 Colore.Items.Add(key);
             }
-            int I = 0;
-            foreach (Color key in nameToColor.Values)
+            int indiceColore = 0;
+            foreach (Color colore in nameToColor.Values)
             {
-                if (key == C)
+                if (colore == coloreDadi)
                 {
-                    Colore.SelectedIndex = I;
-                    ColoreDadiValue.BackgroundColor = key;
+                    Colore.SelectedIndex = indiceColore;
+                    ColoreDadiValue.BackgroundColor = colore;
                 }
-                I++;
+                indiceColore++;
             }
             Colore.SelectedIndexChanged += (object sender, System.EventArgs args) =>
             {
@@ -58,25 +58,25 @@ namespace caltarix.Pages
                 }
                 else
                 {
-                    string S = Colore.SelectedItem as string;
-                    Delegate.SetColoreDadi(nameToColor[S]);
-                    ColoreDadiValue.BackgroundColor = nameToColor[S];
-                    DependencyService.Get<ISaveAndLoad>().SaveText(FileHelper.COLORE_DADI, nameToColor[S].GetHexString());
+                    string nome = Colore.SelectedItem as string;
+                    Delegate.SetColoreDadi(nameToColor[nome]);
+                    ColoreDadiValue.BackgroundColor = nameToColor[nome];
+                    DependencyService.Get<ISaveAndLoad>().SaveText(FileHelper.COLORE_DADI, nameToColor[nome].GetHexString());
                 }
             };
             foreach (string key in nameToColor.Keys)
             {
                 ColoreSfondo.Items.Add(key);
             }
-            int I2 = 0;
-            foreach (Color key in nameToColor.Values)
+            int indiceSfondo = 0;
+            foreach (Color colore in nameToColor.Values)
             {
-                if (key == B)
+                if (colore == coloreSfondo)
                 {
-                    ColoreSfondo.SelectedIndex = I2;
-                    ColoreSfondoDadiValue.BackgroundColor = key;
+                    ColoreSfondo.SelectedIndex = indiceSfondo;
+                    ColoreSfondoDadiValue.BackgroundColor = colore;
                 }
-                I2++;
+                indiceSfondo++;
             }
             ColoreSfondo.SelectedIndexChanged += (object sender, System.EventArgs args) =>
             {
@@ -87,10 +87,10 @@ namespace caltarix.Pages
                 }
                 else
                 {
-                    string S = ColoreSfondo.SelectedItem as string;
-                    Delegate.SetColoreDadiSfondo(nameToColor[S]);
-                    ColoreSfondoDadiValue.BackgroundColor = nameToColor[S];
-                    DependencyService.Get<ISaveAndLoad>().SaveText(FileHelper.SFONDO_DADI, nameToColor[S].GetHexString());
+                    string nome = ColoreSfondo.SelectedItem as string;
+                    Delegate.SetColoreDadiSfondo(nameToColor[nome]);
+                    ColoreSfondoDadiValue.BackgroundColor = nameToColor[nome];
+                    DependencyService.Get<ISaveAndLoad>().SaveText(FileHelper.SFONDO_DADI, nameToColor[nome].GetHexString());
                 }
             };
 
@@ -104,15 +104,15 @@ namespace caltarix.Pages
             {
                 Numero.Items.Add(key);
             }
-            int I3 = 0;
-            foreach (int key in NumeroDadi.Values)
+            int indiceNumero = 0;
+            foreach (int numero in NumeroDadi.Values)
             {
-                if (key == N)
+                if (numero == numeroDadi)
                 {
-                    Numero.SelectedIndex = I3;
-                    NumeroDadiValue.Text = key.ToString();
+                    Numero.SelectedIndex = indiceNumero;
+                    NumeroDadiValue.Text = numero.ToString();
                 }
-                I3++;
+                indiceNumero++;
             }
             Numero.SelectedIndexChanged += (object sender, System.EventArgs args) =>
             {
@@ -123,9 +123,9 @@ namespace caltarix.Pages
                 }
                 else
                 {
-                    string S = Numero.SelectedItem as string;
-                    Delegate.SetNumeroDadi(NumeroDadi[S]);
-                    NumeroDadiValue.Text = NumeroDadi[S].ToString();
+                    string nome = Numero.SelectedItem as string;
+                    Delegate.SetNumeroDadi(NumeroDadi[nome]);
+                    NumeroDadiValue.Text = NumeroDadi[nome].ToString();
                 }
                 DependencyService.Get<ISaveAndLoad>().SaveText(FileHelper.NUMERO_DADI, Numero.SelectedItem as string);
             };

@@ -17,62 +17,52 @@ namespace caltarix.Pages
 
         private void Info(object sender, System.EventArgs e)
         {
-            InfoPage P = new InfoPage(Sezione.Gioca);
-            Navigation.PushAsync(P);
+            Navigation.PushAsync(new InfoPage(Sezione.Gioca));
         }
 
         private void Battitempo(object sender, System.EventArgs e)
         {
-            caltarix.Pages.Gioca.Battitempo.BattitempoPage P = new caltarix.Pages.Gioca.Battitempo.BattitempoPage();
-            Navigation.PushAsync(P);
+            Navigation.PushAsync(new caltarix.Pages.Gioca.Battitempo.BattitempoPage());
         }
 
         private void Clessidra(object sender, System.EventArgs e)
         {
-            caltarix.Pages.Gioca.Clessidra.ClessidraPage P = new caltarix.Pages.Gioca.Clessidra.ClessidraPage();
-            Navigation.PushAsync(P);
+            Navigation.PushAsync(new caltarix.Pages.Gioca.Clessidra.ClessidraPage());
         }
 
         private void Ruota(object sender, System.EventArgs e)
         {
-            caltarix.Pages.Gioca.Ruota.RuotaPage P = new caltarix.Pages.Gioca.Ruota.RuotaPage();
-            Navigation.PushAsync(P);
+            Navigation.PushAsync(new caltarix.Pages.Gioca.Ruota.RuotaPage());
         }
 
         private void Dado(object sender, System.EventArgs e)
         {
-            DadoPage P = new DadoPage();
-            Navigation.PushAsync(P);
+            Navigation.PushAsync(new DadoPage());
         }
 
         private void Buzz(object sender, System.EventArgs e)
         {
-            BuzzPage P = new BuzzPage();
-            Navigation.PushAsync(P);
+            Navigation.PushAsync(new BuzzPage());
         }
 
         private void Comincia(object sender, System.EventArgs e)
         {
-            CominciaPage P = new CominciaPage();
-            Navigation.PushAsync(P);
+            Navigation.PushAsync(new CominciaPage());
         }
 
         private void Centimetro(object sender, System.EventArgs e)
         {
-            RighelloPage P = new RighelloPage();
-            Navigation.PushAsync(P);
+            Navigation.PushAsync(new RighelloPage());
         }
 
         private void Messaggio(object sender, System.EventArgs e)
         {
-            MessaggioPage P = new MessaggioPage();
-            Navigation.PushAsync(P);
+            Navigation.PushAsync(new MessaggioPage());
         }
 
         private void Sino(object sender, System.EventArgs e)
         {
-            SinoPage P = new SinoPage();
-            Navigation.PushAsync(P);
+            Navigation.PushAsync(new SinoPage());
         }
 
         protected override void OnAppearing()

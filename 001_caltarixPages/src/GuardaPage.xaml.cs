@@ -140,9 +140,7 @@ namespace caltarix.Pages
         }
         void Preferiti(object sender, System.EventArgs e)
         {
-            PlaylistPage bolleFinalePage = new PlaylistPage();
-
-            Navigation.PushAsync(bolleFinalePage);
+            Navigation.PushAsync(new PlaylistPage());
 
             if (DeviceInfo.Platform == DevicePlatform.Android)
             {

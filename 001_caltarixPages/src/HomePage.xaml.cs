@@ -126,9 +126,9 @@ namespace caltarix.Pages
                     play
                 }
             };
-            var overlayTap = new TapGestureRecognizer();
-            overlayTap.Tapped += Gr_Tapped;
-            play.GestureRecognizers.Add(overlayTap);
+            var playTap = new TapGestureRecognizer();
+            playTap.Tapped += Play_Tapped;
+            play.GestureRecognizers.Add(playTap);
 
             Device.BeginInvokeOnMainThread(() =>
             {
@@ -140,7 +140,7 @@ namespace caltarix.Pages
             
         }
 
-        void Gr_Tapped(object sender, EventArgs e)
+        void Play_Tapped(object sender, EventArgs e)
         {
             var content = new AdvContentPage(new Uri("https://www.youtube.com/watch?v=" + VideoId), true);
             Navigation.PushModalAsync(content);

@@ -24,7 +24,7 @@ namespace caltarix.Pages
         /// some sections the colours, the back icon and an analytics view. A Sezione value with no
         /// case below leaves every element as the XAML declares it.
         /// </summary>
-        public InfoPage(Sezione gioco)
+        public InfoPage(Sezione sezione)
         {
             // Must run first, because the named elements used below (Description, TitleImage,
             // AbsoluteContainer, MainGrid, Adv, BackButton) are only assigned inside it.
@@ -34,7 +34,7 @@ namespace caltarix.Pages
             NavigationPage.SetHasNavigationBar(this, false);
             // Each case sets Description.Text as an HTML fragment using <br/>, <b>, <i> and <p>.
             // The text is shown in an HtmlLabel, so markup here is kept as markup, not escaped.
-            switch (gioco)
+            switch (sezione)
             {
                 case Sezione.Gioca:
                     Description.Text = "Lo smartphone che hai in mano può aiutarti a giocare! <br/><br/>" +

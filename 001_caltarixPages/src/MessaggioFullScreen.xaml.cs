@@ -54,9 +54,9 @@ namespace caltarix.Pages
             if (FontIos != "")
             {
                 char delimiter = '#';
-                String[] number = FontAndroid.Split(delimiter);
+                String[] fontParts = FontAndroid.Split(delimiter);
 
-                Testo.FontFile = number[0];
+                Testo.FontFile = fontParts[0];
                 Testo.FontFamily = FontIos;
                 iOSFont.Value = FontIos;
                 AndroidFont.Value = FontAndroid;
@@ -131,9 +131,7 @@ namespace caltarix.Pages
 
         public void DeviceRotated(System.Object s, PageOrientationEventArgs e)
         {
-            PageOrientation vertical = e.Orientation;
-
-            switch (vertical)
+            switch (e.Orientation)
             {
                 case PageOrientation.Horizontal:
                     break;

@@ -29,14 +29,14 @@ namespace caltarix.Pages
         {
             base.OnSizeAllocated(width, height);
             var currentPage = Application.Current.MainPage;
-            if(currentPage is NavigationPage navPage2)
+            if(currentPage is NavigationPage rootNav)
             {
-                var mainPage = navPage2.Navigation.NavigationStack.First();
-                if(mainPage is MainPage mainPage2 )
+                var mainPage = rootNav.Navigation.NavigationStack.First();
+                if(mainPage is MainPage tabs )
                 {
-                    var navPage1 = mainPage2.CurrentPage as NavigationPage;
+                    var tab = tabs.CurrentPage as NavigationPage;
 
-                    if (navPage1 != null && navPage1.CurrentPage is MessaggioPage)
+                    if (tab != null && tab.CurrentPage is MessaggioPage)
                     {
                         var orientationChanged = _width != width;
                         var initialized = !_width.Equals(-1);
@@ -68,9 +68,9 @@ namespace caltarix.Pages
             if (FontIos != "")
             {
                 char delimiter = '#';
-                String[] number = FontAndroid.Split(delimiter);
+                String[] fontParts = FontAndroid.Split(delimiter);
 
-                Testo.FontFile = number[0];
+                Testo.FontFile = fontParts[0];
                 Testo.FontFamily = FontIos;
                 iOSFont.Value = FontIos;
                 AndroidFont.Value = FontAndroid;
@@ -138,9 +138,9 @@ namespace caltarix.Pages
 
 
             char delimiter = '#';
-            String[] number = android.Split(delimiter);
+            String[] fontParts = android.Split(delimiter);
 
-            Testo.FontFile = number[0];
+            Testo.FontFile = fontParts[0];
             Testo.FontFamily = ios;
 
             iOSFont.Value = ios;
@@ -154,8 +154,7 @@ namespace caltarix.Pages
 
         void Settings(System.Object sender, System.EventArgs e)
         {
-            MessaggioSettings _MessaggioSettings = new MessaggioSettings(this, this, Testo.Text, ShakeEnabled, TextColor, BGColor, FontIos, FontAndroid);
-            Navigation.PushAsync(_MessaggioSettings);
+            Navigation.PushAsync(new MessaggioSettings(this, this, Testo.Text, ShakeEnabled, TextColor, BGColor, FontIos, FontAndroid));
 
             Testo.IsVisible = false;
         }
@@ -217,16 +216,11 @@ namespace caltarix.Pages
 
         public virtual void DeviceRotated(System.Object s, PageOrientationEventArgs e)
         {
-            MessaggioFullScreen _MessaggioFullScreen;
-
-            PageOrientation vertical = e.Orientation;
-
-            switch (vertical)
+            switch (e.Orientation)
             {
                 case PageOrientation.Horizontal:
                     Testo.IsVisible = false;
-                    _MessaggioFullScreen = new MessaggioFullScreen();
-                    Navigation.PushModalAsync(_MessaggioFullScreen);
+                    Navigation.PushModalAsync(new MessaggioFullScreen());
                     break;
             }
         }

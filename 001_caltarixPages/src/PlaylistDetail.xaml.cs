@@ -63,7 +63,7 @@ namespace caltarix.Pages
 
             if (DeviceInfo.Platform == DevicePlatform.Android)
             {
-                GoogleAnalytics.Current.Tracker.SendView("Guarda - Video " + Video.id.ToString());
+                GoogleAnalytics.Current.Tracker.SendView("Guarda - Video " + Video.id);
             }
 
             CurrentItem = Video;
@@ -81,7 +81,7 @@ namespace caltarix.Pages
                 }
             }
 
-            Device.BeginInvokeOnMainThread(new Action(() =>
+            Device.BeginInvokeOnMainThread(() =>
             {
                 HomeVideo.Children.Clear();
 
@@ -91,7 +91,7 @@ namespace caltarix.Pages
                 ytVideo.VideoId = VideoId;
 
                 HomeVideo.Children.Add(ytVideo);
-            }));
+            });
 
             TitleLabel.Text = Video.snippet.title;
 

@@ -12,21 +12,21 @@ namespace caltarix.Pages
         Data.Playlist Response;
         Data.Playlist ResponseSearch;
 
-        string IDs;
+        string PlaylistId;
         string NextPageToken;
         bool AlreadyLoaded = false;
 
-        public PlaylistPage(string playlists)
+        public PlaylistPage(string playlistId)
         {
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
-            if(playlists == GuardaPage.PLAYLIST_SFIDE) ImageTitle.Source = "sfide_title";
-            if (playlists == GuardaPage.PLAYLIST_TUTTI) ImageTitle.Source = "tutti_title";
-            if (playlists == GuardaPage.PLAYLIST_FIGURE) ImageTitle.Source = "figure_title";
-            if (playlists == GuardaPage.PLAYLIST_CREATIVI) ImageTitle.Source = "creativi_title";
-            if (playlists == GuardaPage.PLAYLIST_TECNOLOGICI) ImageTitle.Source = "tesoro_title";
-            if (playlists == null) ImageTitle.Source = "preferiti_title";
-            IDs = playlists;
+            if(playlistId == GuardaPage.PLAYLIST_SFIDE) ImageTitle.Source = "sfide_title";
+            if (playlistId == GuardaPage.PLAYLIST_TUTTI) ImageTitle.Source = "tutti_title";
+            if (playlistId == GuardaPage.PLAYLIST_FIGURE) ImageTitle.Source = "figure_title";
+            if (playlistId == GuardaPage.PLAYLIST_CREATIVI) ImageTitle.Source = "creativi_title";
+            if (playlistId == GuardaPage.PLAYLIST_TECNOLOGICI) ImageTitle.Source = "tesoro_title";
+            if (playlistId == null) ImageTitle.Source = "preferiti_title";
+            PlaylistId = playlistId;
             
             PlaylistView.ItemAppearing += (sender, e) =>
             {
@@ -91,7 +91,7 @@ namespace caltarix.Pages
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            if(IDs == null)
+            if(PlaylistId == null)
             {
                 var prefs = new List<Data.Item>(Data.Preferiti.Instance.All());
                 this.PlaylistView.ItemsSource = prefs;
@@ -117,13 +117,13 @@ namespace caltarix.Pages
             var OldData = this.PlaylistView.ItemsSource as List<Data.Item>;
             if (!AlreadyLoaded || NextPageToken != null)
             {
-                if (IDs == GuardaPage.PLAYLIST_TUTTI && ResponseSearch == null)
+                if (PlaylistId == GuardaPage.PLAYLIST_TUTTI && ResponseSearch == null)
                 {
-                    Response = await Common.NetworkManager.Instance.AllVideos(IDs, NextPageToken);
+                    Response = await Common.NetworkManager.Instance.AllVideos(PlaylistId, NextPageToken);
                 } else if (ResponseSearch != null) {
                     Response = await Common.NetworkManager.Instance.Search(SearchField.Text, NextPageToken);
                 } else {
-                    Response = await Common.NetworkManager.Instance.PlaylistVideos(IDs, NextPageToken);
+                    Response = await Common.NetworkManager.Instance.PlaylistVideos(PlaylistId, NextPageToken);
                 }
                 
             }
@@ -195,7 +195,7 @@ namespace caltarix.Pages
             {
                 content = new PlaylistDetail(item.id);
             }
-            else if (IDs == GuardaPage.PLAYLIST_TUTTI)
+            else if (PlaylistId == GuardaPage.PLAYLIST_TUTTI)
             {
                 content = new PlaylistDetail(item);
             }

@@ -1,8 +1,7 @@
 namespace caltarix.Common
 {
     /// <summary>
-    /// Orientation of the box SizeLabel.TextFitToContainer fills. Plain int values, because
-    /// callers pass both these names and the number itself (DadoPage passes 1).
+    /// Orientation of the box SizeLabel.TextFitToContainer fills, as the int it takes.
     /// </summary>
     public static class Orientation
     {
