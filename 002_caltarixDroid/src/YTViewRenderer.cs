@@ -15,7 +15,7 @@ namespace caltarix.Droid
     /// </summary>
     class YTViewRenderer : ViewRenderer, IYouTubePlayerOnInitializedListener, IYouTubePlayerPlaybackEventListener, IYouTubePlayerOnFullscreenListener, IYouTubePlayerPlayerStateChangeListener
     {
-        YouTubePlayerFragment VideoView;
+        YouTubePlayerFragment PlayerFragment;
 
         public YTViewRenderer(Android.Content.Context context) : base(context) { }
 
@@ -62,11 +62,11 @@ namespace caltarix.Droid
                             transaction.Remove(oldFragment);
                         }
 
-                        VideoView = YouTubePlayerFragment.NewInstance();
+                        PlayerFragment = YouTubePlayerFragment.NewInstance();
                         // The outcome comes back through OnInitializationSuccess or
                         // OnInitializationFailure on this renderer.
-                        VideoView.Initialize("YOUR_YOUTUBE_API_KEY", this);
-                        transaction.Add(VideoView, "youtubefragment");
+                        PlayerFragment.Initialize("YOUR_YOUTUBE_API_KEY", this);
+                        transaction.Add(PlayerFragment, "youtubefragment");
                         transaction.Commit();
                     }
                     catch
@@ -161,11 +161,11 @@ namespace caltarix.Droid
                 // A restored player is left as it is. Only a fresh one gets the fragment view as
                 // native control, the listeners and the cued video. If any of these steps throws,
                 // Player is cleared again.
-                if (!restored && VideoView != null)
+                if (!restored && PlayerFragment != null)
                 {
                     try
                     {
-                        SetNativeControl((VideoView).View);
+                        SetNativeControl(PlayerFragment.View);
                         
                      
                         player.SetPlaybackEventListener(this);
@@ -278,9 +278,9 @@ namespace caltarix.Droid
                     transaction.Remove(oldFragment);
                 }
 
-                VideoView = YouTubePlayerFragment.NewInstance();
-                VideoView.Initialize("YOUR_YOUTUBE_API_KEY", this);
-                transaction.Add(VideoView, "youtubefragment");
+                PlayerFragment = YouTubePlayerFragment.NewInstance();
+                PlayerFragment.Initialize("YOUR_YOUTUBE_API_KEY", this);
+                transaction.Add(PlayerFragment, "youtubefragment");
                 transaction.Commit();
             }
             catch
