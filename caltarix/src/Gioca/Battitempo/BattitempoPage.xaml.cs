@@ -28,7 +28,7 @@ namespace caltarix.Pages.Gioca.Battitempo
         System.Timers.Timer countdown_timer;
 
         /// <summary>
-        /// INotifyProperty implementation
+        /// INotifyPropertyChanged implementation
         /// </summary>
         public event PropertyChangedEventHandler CustomPropertyChanged;
         void NotifyPropertyChanged([CallerMemberName] string propertyName = "")
